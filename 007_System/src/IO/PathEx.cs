@@ -1,0 +1,72 @@
+using System.IO;
+
+namespace System.IO
+{
+    /// <summary>
+    /// Every assignment to Directory or Name recomputes FullName and creates the directory if it
+    /// does not exist, which is a file system side effect.
+    /// </summary>
+    public class PathEx
+    {
+        private string _directory = string.Empty;
+        private string _name = string.Empty;
+        private string _fullname = string.Empty;
+
+        public string Directory {
+            get
+            {
+                return _directory;
+            }
+            set
+            {
+                _directory = value;
+                SetFullName(_directory, _name);
+            }
+        }
+        public string Name 
+        {
+            get
+            {
+                return _name;
+            }
+            set
+            {
+                _name = value;
+                SetFullName(_directory, _name);
+            }
+        }
+        public string FullName
+        {
+            get
+            {
+                return _fullname;
+            }
+        }
+        public PathEx(string directory, string name)
+        {
+            // The Directory setter runs while Name is still empty, so the folder is created before
+            // the name is known.
+            Directory = directory;
+            Name = name;
+            SetFullName(directory, name);
+        }
+        public PathEx(string fullname)
+        {
+            Directory = Path.GetDirectoryName(fullname);
+            Name = Path.GetFileName(fullname);
+            SetFullName(Directory, Name);
+        }
+
+        // Private function to create the full name
+        private void SetFullName(string directory, string name)
+        {
+            if (!System.IO.Directory.Exists(directory))
+            {
+                System.IO.Directory.CreateDirectory(directory);
+            }
+            // One trailing backslash is dropped before joining: "C:\a\" with "b.txt" gives
+            // "C:\a\b.txt". A doubled trailing backslash keeps one.
+            _fullname = string.Format("{0}\\{1}", directory.EndsWith("\\", StringComparison.OrdinalIgnoreCase) ? directory.Remove(directory.Length - 1, 1) : directory, name);
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.Net.Sockets;
+
+namespace System.Net
+{
+    public class Network
+    {
+        /// <summary>
+        /// Returns the first IPv4 address in the order the resolver gives for the host name. With
+        /// several adapters, which address is returned depends on that order. Throws when none is
+        /// found.
+        /// </summary>
+        public static string GetLocalIPAddress()
+        {
+            System.Net.IPHostEntry host;
+            host = System.Net.Dns.GetHostEntry(System.Net.Dns.GetHostName());
+            foreach (System.Net.IPAddress ip in host.AddressList)
+            {
+                if (ip.AddressFamily == AddressFamily.InterNetwork)
+                {
+                    return ip.ToString();
+                }
+            }
+            throw new Exception("No network adapters with an IPv4 address in the system!");
+        }
+    }
+}
