@@ -259,7 +259,7 @@ namespace System
             // An existing file is never overwritten here. Only a missing one is created, holding
             // the empty log.
             if (!_memorylogging && !File.Exists(FullFileName))
-                Xml.SerializeToFile(FullFileName, _log);
+                Serialization.Xml.SerializeToFile(FullFileName, _log);
         }
 
         /// <summary>
@@ -279,7 +279,7 @@ namespace System
             // every call. This picks up changes made on disk.
             if (File.Exists(FullFileName) && !previousloaded)
             {
-                previouslog = Xml.DeserializeFromFile<Log>(FullFileName);
+                previouslog = Serialization.Xml.DeserializeFromFile<Log>(FullFileName);
             }
             #endregion
 
@@ -289,9 +289,9 @@ namespace System
                 // With LoadPreviousLog off, the viewer only gets this session's entries, not those
                 // from the file.
                 if (!_loadpreviouslog)
-                    netstreampipe.Send(currentassembly.GetName().Name + " - " + _filename, LogType.PreviousLog, Encoding.UTF8.GetString(_log.GetObject<Log>()), FullFileName);
+                    netstreampipe.Send(currentassembly.GetName().Name + " - " + _filename, LogType.Log, Encoding.UTF8.GetString(_log.GetObject<Log>()), FullFileName);
                 else
-                    netstreampipe.Send(currentassembly.GetName().Name + " - " + _filename, LogType.PreviousLog, Encoding.UTF8.GetString(previouslog.GetObject<Log>()), FullFileName);
+                    netstreampipe.Send(currentassembly.GetName().Name + " - " + _filename, LogType.Log, Encoding.UTF8.GetString(previouslog.GetObject<Log>()), FullFileName);
 
                 // Ensures the full log goes to the viewer once per viewer run; later calls send
                 // single elements only.
@@ -371,10 +371,10 @@ namespace System
             // The file receives previouslog, so it keeps entries from earlier runs alongside this
             // session's.
             if (!_memorylogging)
-                Xml.SerializeToFile(FullFileName, previouslog);
+                Serialization.Xml.SerializeToFile(FullFileName, previouslog);
 
             if (IsUIRunning)
-                netstreampipe.Send(currentassembly.GetName().Name + " - " + _filename, LogType.NewElement, Encoding.UTF8.GetString(element.GetObject<LogElement>()), FullFileName);
+                netstreampipe.Send(currentassembly.GetName().Name + " - " + _filename, LogType.Element, Encoding.UTF8.GetString(element.GetObject<LogElement>()), FullFileName);
         }
 
         /// <summary>
@@ -423,7 +423,7 @@ namespace System
 
             StackFrame frame = st.GetFrame(0);
 
-            Write("Unerwarteter Fehler aufgetreten, Fehler in Methode: " + frame.GetMethod().Name, LogClassification.Fatal, e.Exception);
+            Write("Unerwarteter Fehler aufgetreten, Fehler in Methode: " + frame.GetMethod().Name, LogClassification.Unhandled, e.Exception);
         }
 
         /// <summary>
@@ -436,7 +436,7 @@ namespace System
             StackTrace st = new StackTrace((Exception)e.ExceptionObject, true);
 
             StackFrame frame = st.GetFrame(0);
-            Write("Unerwarteter Fehler aufgetreten, Fehler in Methode: " + frame.GetMethod().Name, LogClassification.Fatal, (Exception)e.ExceptionObject);
+            Write("Unerwarteter Fehler aufgetreten, Fehler in Methode: " + frame.GetMethod().Name, LogClassification.Unhandled, (Exception)e.ExceptionObject);
         }
 
         #endregion

@@ -6,7 +6,7 @@ namespace System
 {
     /// <summary>
     /// Sends one message per connection as "name|type|payload|param1|...". Fields are joined with
-    /// "|" without escaping. Example: "App - App|NewElement|&lt;xml&gt;|C:\App\App.logging".
+    /// "|" without escaping. Example: "App - App|Element|&lt;xml&gt;|C:\App\App.logging".
     /// </summary>
     internal class NetStreamPipe
     {

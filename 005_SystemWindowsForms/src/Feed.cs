@@ -136,7 +136,7 @@ namespace System.Windows.Forms
         private FeedBoxButtons _buttons = FeedBoxButtons.OK;
         private string _message = string.Empty;
         private Color _backcolor = Color.FromArgb(30, 30, 30);
-        private ComponentModel.IContainer components = null;
+        private System.ComponentModel.IContainer components = null;
         public FeedBox(string message, FeedBoxButtons buttons, string title = "")
         {
             DefaultConstructor(message, buttons, title);
@@ -568,19 +568,19 @@ namespace System.Windows.Forms
                 if (Size != Size.Empty) _parent.Size = Size;
                 if (ButtonBackColor != Color.Empty)
                 {
-                    _parent.Controls().OfType<AnimationButton>().ToList().ForEach(btn => btn.BackColor = ButtonBackColor);
+                    System.Collections.Accumulations.Controls(_parent).OfType<AnimationButton>().ToList().ForEach(btn => btn.BackColor = ButtonBackColor);
                 }
                 else
                 {
-                    _parent.Controls().OfType<AnimationButton>().ToList().ForEach(btn => btn.BackColor = BackColor);
+                    System.Collections.Accumulations.Controls(_parent).OfType<AnimationButton>().ToList().ForEach(btn => btn.BackColor = BackColor);
                 }
                 if (ButtonForeColor != Color.Empty)
                 {
-                    _parent.Controls().OfType<AnimationButton>().ToList().ForEach(btn => btn.ForeColor = ButtonForeColor);
+                    System.Collections.Accumulations.Controls(_parent).OfType<AnimationButton>().ToList().ForEach(btn => btn.ForeColor = ButtonForeColor);
                 }
                 else
                 {
-                    _parent.Controls().OfType<AnimationButton>().ToList().ForEach(btn => btn.ForeColor = ForeColor);
+                    System.Collections.Accumulations.Controls(_parent).OfType<AnimationButton>().ToList().ForEach(btn => btn.ForeColor = ForeColor);
                 }
                 // ButtonSize reaches only the buttons still in tlpFeed, so buttons removed for the
                 // chosen Buttons mode are skipped.

@@ -267,7 +267,7 @@ namespace System.Windows.Forms {
         // Applied even when null; a null Font makes the control use its ambient font.
         Font = design.Font;
         // Any positive radius rounds all corners; zero or less keeps them sharp.
-        RoundedCorners = design.Radius > 0 ? RectangleCorners.RoundEverything : RectangleCorners.SharpEverything;
+        RoundedCorners = design.Radius > 0 ? RectangleCorners.All : RectangleCorners.None;
         Radius = design.Radius;
         BorderWidth = design.BorderWidth;
         MinimizeBox = design.MinimizeBox;

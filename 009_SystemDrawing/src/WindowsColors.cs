@@ -4,12 +4,12 @@ using System.Globalization;
 
 namespace System.Drawing
 {
-    public class Coloring
+    public static class Coloring
     {
         /// <summary>
         /// Gets the recommended ForeColor for the specified background color.
         /// </summary>
-        public static Color GetReadableForeColor(Color c)
+        public static Color GetReadableForeColor(this Color c)
         {
             // Integer average of the three channels. Only averages above 128 give black, so mid
             // grey (128,128,128) gets white.

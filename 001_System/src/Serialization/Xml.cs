@@ -4,9 +4,9 @@ using System.Xml.Serialization;
 
 namespace System.Serialization
 {
-    public class Xml
+    public static class Xml
     {
-        public static byte[] GetObject<T>(object o)
+        public static byte[] GetObject<T>(this object o)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(T));
             using (MemoryStream ms = new MemoryStream())

@@ -387,25 +387,25 @@ namespace System.Windows.Forms
     public enum DesktopAnchor
     {
         
-        [ComponentModel.Description("Frei")]
+        [System.ComponentModel.Description("Frei")]
         None = 0,
-        [ComponentModel.Description("Zentriert")]
+        [System.ComponentModel.Description("Zentriert")]
         Center = 1,
-        [ComponentModel.Description("Oben")]
+        [System.ComponentModel.Description("Oben")]
         Top = 2,
-        [ComponentModel.Description("Oben rechts")]
+        [System.ComponentModel.Description("Oben rechts")]
         TopRight = 3,
-        [ComponentModel.Description("Rechts")]
+        [System.ComponentModel.Description("Rechts")]
         Right = 4,
-        [ComponentModel.Description("Unten rechts")]
+        [System.ComponentModel.Description("Unten rechts")]
         BottomRight = 5,
-        [ComponentModel.Description("Unten")]
+        [System.ComponentModel.Description("Unten")]
         Bottom = 6,
-        [ComponentModel.Description("Unten links")]
+        [System.ComponentModel.Description("Unten links")]
         BottomLeft = 7,
-        [ComponentModel.Description("Links")]
+        [System.ComponentModel.Description("Links")]
         Left = 8,
-        [ComponentModel.Description("Oben links")]
+        [System.ComponentModel.Description("Oben links")]
         TopLeft = 9,
         
     }

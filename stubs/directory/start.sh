@@ -1,0 +1,1 @@
+# Placeholder until the directory server script is written.
