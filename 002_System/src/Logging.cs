@@ -137,7 +137,7 @@ namespace System
         /// </summary>
         [Description("Gibt den kompletten Dateipfad aus")]
         [DefaultValue("")]
-        public string FullFileName { get { return (FilePath.EndsWith("\\") ? FilePath : FilePath + "\\") + FileName; } }
+        public string FullFileName { get { return Path.Combine(FilePath, FileName); } }
 
         bool _autohandledexception = true;
         /// <summary>

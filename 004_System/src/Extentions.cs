@@ -27,7 +27,7 @@ namespace System
             // the result.
             var BDYE = (date.Year >= begindate.Year && date.Year <= enddate.Year);
             var BDME = (BDYE && date.Month >= begindate.Month || (date.Month <= begindate.Month && date.Year > begindate.Year)) && ((BDYE && date.Month <= enddate.Month) || (date.Month >= enddate.Month && date.Year < enddate.Year));
-            var BDDE = (BDME && date.Day >= begindate.Day || (date.Day <= begindate.Day && date.Month > begindate.Month) || (date.Day <= begindate.Day && date.Month < begindate.Month && date.Year >= begindate.Year)) && ((BDME && date.Day <= enddate.Day) || ((date.Day >= enddate.Day && date.Month < enddate.Month) && BDYE) || (date.Day >= enddate.Day && date.Month > enddate.Month && date.Year <= enddate.Year));
+            var BDDE = (BDME && date.Day >= begindate.Day || (date.Day <= begindate.Day && (date.Month > begindate.Month || date.Year > begindate.Year)) || (date.Day <= begindate.Day && date.Month < begindate.Month && date.Year >= begindate.Year)) && ((BDME && date.Day <= enddate.Day) || ((date.Day >= enddate.Day && (date.Month < enddate.Month || date.Year < enddate.Year)) && BDYE) || (date.Day >= enddate.Day && date.Month > enddate.Month && date.Year <= enddate.Year));
             return BDYE && BDME && BDDE;
         }
         /// <summary>

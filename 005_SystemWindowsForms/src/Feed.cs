@@ -71,7 +71,7 @@ namespace System.Windows.Forms
             Threading.Tasks.Task<FeedResult> result = new Threading.Tasks.Task<FeedResult>(() =>
             {
                 FeedBox fd = new FeedBox(message, buttons, feedtype, design, source, title) { ShowIcon = false };
-                fd.Show();
+                // method gets the box before it opens; ShowDialog refuses a form already visible.
                 method?.Invoke(fd);
                 return new FeedResult(fd.ShowDialog(), fd.Value, fd);
             });

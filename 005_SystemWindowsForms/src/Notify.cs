@@ -158,8 +158,8 @@ namespace System.Windows.Forms {
           groupview.CellEndEdit += (object sender, DataGridViewCellEventArgs e) => _value = _source;
           groupview.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
           // Runs before Designer, so groups take the title bar colour in effect now, not the one
-          // from the design.
-          groupview.GroupBackColor = TitlebarBackColor;
+          // from the design. An empty TitlebarBackColor means the bar shows the border colour.
+          groupview.GroupBackColor = TitlebarBackColor == Color.Empty ? BorderColor : TitlebarBackColor;
           groupview.GroupForeColor = groupview.GroupBackColor.GetReadableForeColor();
           // Only an exact DataTable source is bound; other source types leave the view empty.
           if (_source != null && _source.GetType() == typeof(DataTable)) groupview.Source = (DataTable)_source;

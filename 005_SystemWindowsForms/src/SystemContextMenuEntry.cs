@@ -4,9 +4,9 @@ namespace System.Windows.Forms {
   /// </summary>
   [Flags]
   public enum SystemContextMenuEntry {
-    Minimieren = 0,
-    Maximieren = 1,
-    Schließen = 2,
-    Seperator = 3
+    Minimieren = 1,
+    Maximieren = 2,
+    Schließen = 4,
+    Seperator = 8
   }
 }

@@ -73,8 +73,8 @@ namespace System
             bool isafterorundermonth = ((isafterorunderyear && date.Month >= begindate.Month)||(date.Month <= begindate.Month && date.Year > begindate.Year))
                 && ((isafterorunderyear && date.Month <= enddate.Month) || (date.Month >= enddate.Month && date.Year < enddate.Year)) ? true : false;
             bool isafterorunderday = ((date.Day >= begindate.Day && isafterorundermonth)
-                || (date.Day <= begindate.Day && date.Month > begindate.Month) || (date.Day <= begindate.Day && date.Month < begindate.Month && date.Year >= begindate.Year))
-                && ((isafterorundermonth && date.Day <= enddate.Day) || (date.Day >= enddate.Day && date.Month < enddate.Month && isafterorunderyear) 
+                || (date.Day <= begindate.Day && (date.Month > begindate.Month || date.Year > begindate.Year)) || (date.Day <= begindate.Day && date.Month < begindate.Month && date.Year >= begindate.Year))
+                && ((isafterorundermonth && date.Day <= enddate.Day) || (date.Day >= enddate.Day && (date.Month < enddate.Month || date.Year < enddate.Year) && isafterorunderyear) 
                 || (date.Day >= enddate.Day && date.Month > enddate.Month && date.Year <= enddate.Year)) ? true : false;
             return isafterorunderyear && isafterorundermonth && isafterorunderday;
         }
@@ -89,8 +89,8 @@ namespace System
             bool isafterorundermonth = ((isafterorunderyear && DateTime.Now.Month >= begindate.Month) || (DateTime.Now.Month <= begindate.Month && DateTime.Now.Year > begindate.Year))
                 && ((isafterorunderyear && DateTime.Now.Month <= enddate.Month) || (DateTime.Now.Month >= enddate.Month && DateTime.Now.Year < enddate.Year)) ? true : false;
             bool isafterorunderday = ((DateTime.Now.Day >= begindate.Day && isafterorundermonth)
-                || (DateTime.Now.Day <= begindate.Day && DateTime.Now.Month > begindate.Month) || (DateTime.Now.Day <= begindate.Day && DateTime.Now.Month < begindate.Month && DateTime.Now.Year >= begindate.Year))
-                && ((isafterorundermonth && DateTime.Now.Day <= enddate.Day) || (DateTime.Now.Day >= enddate.Day && DateTime.Now.Month < enddate.Month && isafterorunderyear)
+                || (DateTime.Now.Day <= begindate.Day && (DateTime.Now.Month > begindate.Month || DateTime.Now.Year > begindate.Year)) || (DateTime.Now.Day <= begindate.Day && DateTime.Now.Month < begindate.Month && DateTime.Now.Year >= begindate.Year))
+                && ((isafterorundermonth && DateTime.Now.Day <= enddate.Day) || (DateTime.Now.Day >= enddate.Day && (DateTime.Now.Month < enddate.Month || DateTime.Now.Year < enddate.Year) && isafterorunderyear)
                 || (DateTime.Now.Day >= enddate.Day && DateTime.Now.Month > enddate.Month && DateTime.Now.Year <= enddate.Year)) ? true : false;
             return isafterorunderyear && isafterorundermonth && isafterorunderday;
         }

@@ -17,7 +17,7 @@ namespace System.IO
         ReadData = 0x1,
         [Description("Dateien erstellen / Daten schreiben")]
         CreateFiles = 0x2,
-        [Description("Ordner erstellen / Daten erstellen")]
+        [Description("Dateien erstellen / Daten schreiben")]
         WriteData = 0x2,
         [Description("Ordner erstellen / Daten anhängen")]
         AppendData = 0x4,
@@ -33,7 +33,7 @@ namespace System.IO
         ExecuteFile = 0x20,
         [Description("Unterordner und Dateien löschen")]
         DeleteSubdirectoriesAndFiles = 0x40,
-        [Description("Attribbute lesen")]
+        [Description("Attribute lesen")]
         ReadAttributes = 0x80,
         [Description("Attribute schreiben")]
         WriteAttributes = 0x100,

@@ -17,7 +17,7 @@ namespace Models
         /// </summary>
         public static IEnumerable<Newtonsoft.Json.JsonPropertyAttribute> StructurePrevalence(string filepath)
         {
-            foreach (var property in new AppList<App>().GetType().GetProperties())
+            foreach (var property in new Prevalence().GetType().GetProperties())
             {
                 if(!Exists(filepath, property.GetPropertyAttribute<JsonPropertyAttribute>().PropertyName))
                 {

@@ -247,7 +247,7 @@ namespace System.Windows.Forms
                     Rectangle rect;
                     if (c == 0)
                     {
-                        rect = new Rectangle(Location, new Size(CellWidth + CellMargin.Horizontal + CellMargin.Horizontal, dimensions[c].Row * (CellHeight + 2 * CellMargin.Vertical)));
+                        rect = new Rectangle(Location, new Size(CellWidth + CellMargin.Horizontal + CellMargin.Horizontal, dimensions[c].Row * (CellHeight + CellMargin.Vertical) + CellMargin.Vertical));
                     }
                     else
                     {
@@ -269,7 +269,7 @@ namespace System.Windows.Forms
                         }
                         if (c == 0)
                         {
-                            x = Location.X + CellMargin.Vertical;
+                            x = Location.X + CellMargin.Horizontal;
                         }
                         else
                         {
@@ -354,6 +354,7 @@ namespace System.Windows.Forms
                 Console.WriteLine("RESIZE");
                 // Updated before re-layout so the column count follows the new client width.
                 tempSize = parent.ClientSize;
+                ClearDimensions();
                 AutoAddControls(controlcollection, parent);
             });
         }

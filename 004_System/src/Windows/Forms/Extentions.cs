@@ -124,7 +124,7 @@ namespace System.Windows.Forms
         {
             
             point = tlp.PointToClient(point);
-            if (point.X > tlp.Width || point.Y > tlp.Height)
+            if (point.X >= tlp.Width || point.Y >= tlp.Height)
                 return null;
 
             int w = tlp.Width;
@@ -147,7 +147,7 @@ namespace System.Windows.Forms
         {
 
             point = tlp.PointToClient(point);
-            if (point.X > tlp.Width || point.Y > tlp.Height)
+            if (point.X >= tlp.Width || point.Y >= tlp.Height)
                 return null;
 
             int w = tlp.Width;

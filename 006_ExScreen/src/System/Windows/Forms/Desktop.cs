@@ -41,13 +41,13 @@ namespace System.Windows.Forms
         }
 
         /// <summary>
-        /// Offsets come from the WorkingArea size, and the Bounds origin is added at the end.
+        /// Offsets come from the WorkingArea relative to the Bounds origin, which is added at the end.
         /// Example: a WorkingArea of 1920x1040 and a 400x300 control give (760, 370) for Center. On
         /// a screen whose Bounds start at (1920, 0), the result is (2680, 370).
         /// </summary>
         public static Drawing.Point Anchor(Control control, Screen screen, DesktopAnchor anchor)
         {
-            Drawing.Rectangle desktop = screen.WorkingArea;
+            Drawing.Rectangle desktop = new Drawing.Rectangle(screen.WorkingArea.X - screen.Bounds.X, screen.WorkingArea.Y - screen.Bounds.Y, screen.WorkingArea.Width, screen.WorkingArea.Height);
             Drawing.Point screenlocation = screen.Bounds.Location == Drawing.Point.Empty ? new Drawing.Point(0, 0) : new Drawing.Point( screen.Bounds.Location.X, screen.Bounds.Location.Y);
             Drawing.Point controlsize = new System.Drawing.Point(control.Width, control.Height);
             Drawing.Point anchorValue = Drawing.Point.Empty;
@@ -104,7 +104,7 @@ namespace System.Windows.Forms
         /// </summary>
         public static Drawing.Point Anchor(Control control, Screen screen, DesktopAnchor anchor,int correctgrip)
         {
-            Drawing.Rectangle desktop = screen.WorkingArea;
+            Drawing.Rectangle desktop = new Drawing.Rectangle(screen.WorkingArea.X - screen.Bounds.X, screen.WorkingArea.Y - screen.Bounds.Y, screen.WorkingArea.Width, screen.WorkingArea.Height);
             Drawing.Point screenlocation = screen.Bounds.Location == Drawing.Point.Empty ? new Drawing.Point(0, 0) : new Drawing.Point( screen.Bounds.Location.X, screen.Bounds.Location.Y);
             Drawing.Point controlsize = new System.Drawing.Point(control.Width, control.Height );
             Drawing.Point anchorValue = Drawing.Point.Empty;
@@ -154,7 +154,7 @@ namespace System.Windows.Forms
         public static Drawing.Point Anchor(Control control, int screenid, DesktopAnchor anchor)
         {
             Screen screen = Screen.AllScreens[screenid - 1];
-            Drawing.Rectangle desktop = screen.WorkingArea;
+            Drawing.Rectangle desktop = new Drawing.Rectangle(screen.WorkingArea.X - screen.Bounds.X, screen.WorkingArea.Y - screen.Bounds.Y, screen.WorkingArea.Width, screen.WorkingArea.Height);
             Drawing.Point screenlocation = screen.Bounds.Location == Drawing.Point.Empty ? new Drawing.Point(0, 0) : new Drawing.Point(screen.Bounds.Location.X, screen.Bounds.Location.Y);
             Drawing.Point controlsize = new System.Drawing.Point(control.Width, control.Height);
             Drawing.Point anchorValue = Drawing.Point.Empty;
@@ -203,7 +203,7 @@ namespace System.Windows.Forms
         public static Drawing.Point Anchor(Control control, int screenid, DesktopAnchor anchor, int correctgrip)
         {
             Screen screen = Screen.AllScreens[screenid - 1];
-            Drawing.Rectangle desktop = screen.WorkingArea;
+            Drawing.Rectangle desktop = new Drawing.Rectangle(screen.WorkingArea.X - screen.Bounds.X, screen.WorkingArea.Y - screen.Bounds.Y, screen.WorkingArea.Width, screen.WorkingArea.Height);
             Drawing.Point screenlocation = screen.Bounds.Location == Drawing.Point.Empty ? new Drawing.Point(0, 0) : new Drawing.Point(screen.Bounds.Location.X, screen.Bounds.Location.Y);
             Drawing.Point controlsize = new System.Drawing.Point(control.Width, control.Height);
             Drawing.Point anchorValue = Drawing.Point.Empty;
@@ -252,7 +252,7 @@ namespace System.Windows.Forms
         public static Drawing.Point Anchor(Control control, DesktopAnchor anchor)
         {
             Screen screen = Screen.FromControl(control);
-            Drawing.Rectangle desktop = screen.WorkingArea;
+            Drawing.Rectangle desktop = new Drawing.Rectangle(screen.WorkingArea.X - screen.Bounds.X, screen.WorkingArea.Y - screen.Bounds.Y, screen.WorkingArea.Width, screen.WorkingArea.Height);
             Drawing.Point controlsize = new System.Drawing.Point(control.Width, control.Height);
             Drawing.Point screenlocation = screen.Bounds.Location == Drawing.Point.Empty ? new Drawing.Point(0, 0) :new Drawing.Point(screen.Bounds.Location.X, screen.Bounds.Location.Y);
             Drawing.Point anchorValue = Drawing.Point.Empty;
@@ -301,7 +301,7 @@ namespace System.Windows.Forms
         public static Drawing.Point Anchor(Control control, DesktopAnchor anchor,int correctgrip)
         {
             Screen screen = Screen.FromControl(control);
-            Drawing.Rectangle desktop = screen.WorkingArea;
+            Drawing.Rectangle desktop = new Drawing.Rectangle(screen.WorkingArea.X - screen.Bounds.X, screen.WorkingArea.Y - screen.Bounds.Y, screen.WorkingArea.Width, screen.WorkingArea.Height);
             Drawing.Point controlsize = new System.Drawing.Point(control.Width, control.Height);
             // Decimal division, then an int cast that truncates toward zero. An origin X of 1921
             // with a factor of 1.5 gives 1280. A factor of zero throws DivideByZeroException.

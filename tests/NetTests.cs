@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Mail;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+public class NetTests
+{
+    public class Point { public int X { get; set; } public string Name { get; set; } }
+
+    static int FreePort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    static void SendRaw(int port, string text, int pauseMs = 0)
+    {
+        using (var c = new TcpClient())
+        {
+            c.Connect(IPAddress.Loopback, port);
+            Thread.Sleep(pauseMs);
+            var b = Encoding.UTF8.GetBytes(text);
+            c.GetStream().Write(b, 0, b.Length);
+        }
+    }
+
+    [Fact]
+    public void GetIPv4_GivesTheIPv4AddressOfAHost() =>
+        Assert.Equal(IPAddress.Loopback, System.Net.Net.GetIPv4("localhost"));
+
+    // Job 2: the mails reach the server's Maildir; the array overload sends one mail per address.
+    [Fact]
+    public void SendMail_DeliversEachOverloadThroughTheServer()
+    {
+        var mail = new SendMail("127.0.0.1", int.Parse(Environment.GetEnvironmentVariable("SMTP_PORT")), "user", "secret");
+        string tag = Guid.NewGuid().ToString("N");
+        Assert.Equal(MailSendStatus.OK, mail.Send("a@example.org", "b@example.org", "Plain " + tag, "text"));
+        Assert.Equal(MailSendStatus.OK, mail.Send(new MailAddress("a@example.org"), new MailAddress("b@example.org"), "Html " + tag, "<b>x</b>"));
+        Assert.Equal(MailSendStatus.OK, mail.Send("a@example.org", new[] { "c@example.org", "d@example.org" }, "Many " + tag, "text"));
+
+        string dir = Path.Combine(Environment.GetEnvironmentVariable("SMTP_MAILDIR"), "new");
+        string[] got = new string[0];
+        for (int i = 0; i < 50 && got.Length < 4; i++, Thread.Sleep(100))
+            got = Directory.Exists(dir) ? Directory.GetFiles(dir).Select(File.ReadAllText).Where(m => m.Contains(tag)).ToArray() : got;
+        Assert.Equal(4, got.Length);
+        Assert.Contains("text/html", got.Single(m => m.Contains("Html " + tag)));
+        Assert.Contains(got, m => m.Contains("To: c@example.org"));
+        Assert.Contains(got, m => m.Contains("To: d@example.org"));
+    }
+
+    [Fact]
+    public void SendMail_NoServerGivesFail()
+    {
+        var mail = new SendMail("127.0.0.1", FreePort(), "user", "secret");
+        Assert.Equal(MailSendStatus.Fail, mail.Send(new MailMessage("a@example.org", "b@example.org", "s", "b")));
+        Assert.Equal(MailSendStatus.Fail, mail.Send(new MailAddress("a@example.org"), new MailAddress("b@example.org"), "s", "b"));
+        Assert.Equal(MailSendStatus.Fail, mail.Send("a@example.org", new[] { "c@example.org", "d@example.org" }, "s", "b"));
+    }
+
+    // Job 8; BroadCast leaves out this machine's own host name. A '|' in the data is plain data.
+    [Fact]
+    public void NetPipe_SendsAndBroadCastsTypedData()
+    {
+        var pipe = new NetPipe<Point>(FreePort());
+        var got = new BlockingCollection<NetPipeEventArgs<Point>>();
+        pipe.DataReceived += (s, e) => got.Add(e);
+        pipe.Start();
+        try
+        {
+            pipe.Send(Dns.GetHostName(), new Point { X = 3, Name = "a|b" });
+            Assert.True(got.TryTake(out var e, 5000));
+            Assert.Equal(3, e.Data.X);
+            Assert.Equal("a|b", e.Data.Name);
+            Assert.Equal(Dns.GetHostName(), e.Host);
+
+            pipe.BroadCast(new Point { X = 4 }, Dns.GetHostName(), "localhost");
+            Assert.True(got.TryTake(out e, 5000));
+            Assert.Equal(4, e.Data.X);
+            Assert.False(got.TryTake(out e, 500));
+        }
+        finally { pipe.Stop(); }
+    }
+
+    [Fact]
+    public void NetPipe_ErrorsReachErrorInterception()
+    {
+        var pipe = new NetPipe<Point>(FreePort());
+        var errors = new BlockingCollection<Exception>();
+        pipe.ErrorInterception += (s, e) => errors.Add(e.Ex);
+        pipe.Send("localhost", new Point());
+        Assert.True(errors.TryTake(out _, 5000));
+        pipe.BroadCast(new Point(), "localhost");
+        Assert.True(errors.TryTake(out _, 5000));
+
+        pipe.Start();
+        try
+        {
+            SendRaw(pipe.Port, "not a pipe message");
+            Assert.True(errors.TryTake(out _, 5000));
+        }
+        finally { pipe.Stop(); }
+    }
+
+    // Job 9; a sender that writes a moment after connecting is heard as well.
+    [Fact]
+    public void NetStreamPipe_RaisesDataReceivedWithTheText()
+    {
+        int port = FreePort();
+        var pipe = new NetStreamPipe("127.0.0.1", port);
+        var got = new BlockingCollection<string>();
+        pipe.DataReceived += (s, e) => got.Add(e.Data);
+        pipe.Start();
+        try
+        {
+            SendRaw(port, "App|Log|<a>ä</a>");
+            Assert.True(got.TryTake(out var text, 5000));
+            Assert.Equal("App|Log|<a>ä</a>", text);
+            SendRaw(port, "late", 300);
+            Assert.True(got.TryTake(out text, 5000));
+            Assert.Equal("late", text);
+        }
+        finally { pipe.Stop(); }
+    }
+}
