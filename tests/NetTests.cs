@@ -22,11 +22,11 @@ public class NetTests
         return port;
     }
 
-    static void SendRaw(int port, string text, int pauseMs = 0)
+    static void SendRaw(IPAddress ip, int port, string text, int pauseMs = 0)
     {
         using (var c = new TcpClient())
         {
-            c.Connect(IPAddress.Loopback, port);
+            c.Connect(ip, port);
             Thread.Sleep(pauseMs);
             var b = Encoding.UTF8.GetBytes(text);
             c.GetStream().Write(b, 0, b.Length);
@@ -66,7 +66,8 @@ public class NetTests
         Assert.Equal(MailSendStatus.Fail, mail.Send("a@example.org", new[] { "c@example.org", "d@example.org" }, "s", "b"));
     }
 
-    // Job 8; BroadCast leaves out this machine's own host name. A '|' in the data is plain data.
+    // Job 8. The pipe listens on the address of this machine's host name; BroadCast leaves out
+    // that name (not its address). A '|' in the data is plain data. Stop ends the pipe quietly.
     [Fact]
     public void NetPipe_SendsAndBroadCastsTypedData()
     {
@@ -82,12 +83,13 @@ public class NetTests
             Assert.Equal("a|b", e.Data.Name);
             Assert.Equal(Dns.GetHostName(), e.Host);
 
-            pipe.BroadCast(new Point { X = 4 }, Dns.GetHostName(), "localhost");
+            pipe.BroadCast(new Point { X = 4 }, Dns.GetHostName(), System.Net.Net.GetIPv4(Dns.GetHostName()).ToString());
             Assert.True(got.TryTake(out e, 5000));
             Assert.Equal(4, e.Data.X);
             Assert.False(got.TryTake(out e, 500));
         }
         finally { pipe.Stop(); }
+        Thread.Sleep(300);
     }
 
     [Fact]
@@ -104,13 +106,13 @@ public class NetTests
         pipe.Start();
         try
         {
-            SendRaw(pipe.Port, "not a pipe message");
+            SendRaw(System.Net.Net.GetIPv4(Dns.GetHostName()), pipe.Port, "not a pipe message");
             Assert.True(errors.TryTake(out _, 5000));
         }
         finally { pipe.Stop(); }
     }
 
-    // Job 9; a sender that writes a moment after connecting is heard as well.
+    // Job 9; a sender that writes a moment after connecting is heard as well. Stop ends it quietly.
     [Fact]
     public void NetStreamPipe_RaisesDataReceivedWithTheText()
     {
@@ -121,13 +123,14 @@ public class NetTests
         pipe.Start();
         try
         {
-            SendRaw(port, "App|Log|<a>ä</a>");
+            SendRaw(IPAddress.Loopback, port, "App|Log|<a>ä</a>");
             Assert.True(got.TryTake(out var text, 5000));
             Assert.Equal("App|Log|<a>ä</a>", text);
-            SendRaw(port, "late", 300);
+            SendRaw(IPAddress.Loopback, port, "late", 300);
             Assert.True(got.TryTake(out text, 5000));
             Assert.Equal("late", text);
         }
         finally { pipe.Stop(); }
+        Thread.Sleep(300);
     }
 }

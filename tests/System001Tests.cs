@@ -38,7 +38,7 @@ public class System001Tests
     {
         var item = new Item { Name = "ä<&>", Count = 7 };
         string xml = Encoding.UTF8.GetString(item.GetObject<Item>());
-        Assert.EndsWith(">", xml);
+        Assert.Equal('>', xml[xml.Length - 1]);
         var back = Xml.GetObject<Item>(xml);
         Assert.Equal(("ä<&>", 7), (back.Name, back.Count));
 
@@ -140,16 +140,17 @@ public class System001Tests
         Assert.Equal(0, at);
 
         d.Reset(0, 0, 0, 10);
-        Assert.Equal(10, Run(d, fin => d.Increase(onFin: fin)).values.Length);
-        d.Reset(0, 0, 0, 10, 0);
+        EventHandler<DelayEventArgs> stop = (s, e) => { if (e.CurrentCount == 3) d.Break(Delay.Prevent.Increase); };
+        d.ValueChanged += stop;
         d.Increase();
-        Thread.Sleep(500);
-        d.Break(Delay.Prevent.Increase);
         Assert.True(prevented.TryTake(out at, 3000));
-        Assert.InRange(at, 0.1, 9.9);
+        Assert.Equal(4, at);
+        d.ValueChanged -= stop;
 
+        var zeroToNine = Enumerable.Range(0, 10).Select(i => (double)i);
+        d.Reset(0, 0, 0, 10);
+        Assert.Equal(zeroToNine, Run(d, fin => d.Increase(onFin: fin)).values);
         d.Reset(0, 0, 0, 10, 90);
-        var again = Run(d, fin => d.Increase(onFin: fin));
-        Assert.Equal(Enumerable.Range(0, 10).Select(i => (double)i), again.values);
+        Assert.Equal(zeroToNine, Run(d, fin => d.Increase(onFin: fin)).values);
     }
 }

@@ -412,6 +412,7 @@ namespace System
             _endvalue = endvalue;
             _startvalue = startvalue;
             currentValue = _startvalue;
+            _count = 0;
 
             _maxcounts = 100 - _speed;
             var min = new[] { _startvalue, _endvalue }.Min();
@@ -428,6 +429,7 @@ namespace System
             _startvalue = startvalue;
             _speed = speed;
             currentValue = _startvalue;
+            _count = 0;
 
             _maxcounts = 100 - _speed;
             var min = new[] { _startvalue, _endvalue }.Min();

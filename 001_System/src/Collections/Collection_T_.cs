@@ -106,8 +106,9 @@ namespace System.Collections
         {
             try
             {
+                T element = this[index];
                 List.RemoveAt(index);
-                CollectionChanged?.Invoke(this, new CollectionChangedEventArgs<T>(this[index], index, CollectionChangeType.Remove));
+                CollectionChanged?.Invoke(this, new CollectionChangedEventArgs<T>(element, index, CollectionChangeType.Remove));
             }
             catch (Exception e)
             {
@@ -119,8 +120,9 @@ namespace System.Collections
         {
             try
             {
+                int index = List.IndexOf(element);
                 List.Remove(element);
-                CollectionChanged?.Invoke(this, new CollectionChangedEventArgs<T>(element, List.IndexOf(element), CollectionChangeType.Remove));
+                CollectionChanged?.Invoke(this, new CollectionChangedEventArgs<T>(element, index, CollectionChangeType.Remove));
             }
             catch (Exception e)
             {

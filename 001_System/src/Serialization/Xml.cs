@@ -12,7 +12,7 @@ namespace System.Serialization
             using (MemoryStream ms = new MemoryStream())
             {
                 serializer.Serialize(ms, o);
-                return ms.GetBuffer();
+                return ms.ToArray();
             }
         }
 

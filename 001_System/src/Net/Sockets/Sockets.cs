@@ -69,7 +69,16 @@ namespace System.Net.Sockets
             listen = true;
             while (listen)
             {
-                var client = await listener.AcceptTcpClientAsync();
+                TcpClient client;
+                try
+                {
+                    client = await listener.AcceptTcpClientAsync();
+                }
+                catch (InvalidOperationException) when (!listen)
+                {
+                    // Stop closes the listener while (or just before) it waits for a client.
+                    return;
+                }
                 await Task.Run(() =>
                 {
                     try
@@ -86,16 +95,18 @@ namespace System.Net.Sockets
                                     ms.WriteAsync(readBuffer, 0, readCount);
                                 }
                                 messageBuilder.Append(Encoding.UTF8.GetString(ms.ToArray(), 0, (int)ms.Length));
+                                // Read here, so a message that cannot be read reaches ErrorInterception.
+                                var data = messageBuilder.Length > 0 ? new NetPipeData<T>(messageBuilder.ToString()) : null;
 
                                 if (messageBuilder.Length > 0)
                                     if (synccontext != null)
                                         synccontext.Post(s =>
                                         {
-                                            DataReceived?.Invoke(this, new NetPipeEventArgs<T>(new NetPipeData<T>(messageBuilder.ToString())));
+                                            DataReceived?.Invoke(this, new NetPipeEventArgs<T>(data));
                                         }
                                         , null);
                                     else
-                                        DataReceived?.Invoke(this, new NetPipeEventArgs<T>(new NetPipeData<T>(messageBuilder.ToString())));
+                                        DataReceived?.Invoke(this, new NetPipeEventArgs<T>(data));
 
                                 readBuffer = new byte[0];
                             }
@@ -191,7 +202,7 @@ namespace System.Net.Sockets
 
         public NetPipeData(string stream)
         {
-            string[] streamArray = stream.Split($"{SerializeMarkup}".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+            string[] streamArray = stream.Split(new[] { SerializeMarkup }, StringSplitOptions.RemoveEmptyEntries);
 
             Length = stream.Length;
             CurrentAssembly = streamArray[0];

@@ -78,8 +78,6 @@ namespace System.Net.Sockets
                             StringBuilder datastream = new StringBuilder();
                             using (NetworkStream stream = client.GetStream())
                             {
-                                if (!stream.DataAvailable) return;
-
                                 byte[] readBuffer = new byte[1024];
                                 using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
                                 {
@@ -110,6 +108,10 @@ namespace System.Net.Sockets
             catch (SocketException ex)
             {
                 MessageBox.Show(ex.ToString());
+            }
+            catch (InvalidOperationException)
+            {
+                // Stop closes the listener while (or just before) it waits for a client.
             }
         }
 
