@@ -11,7 +11,7 @@ public class FeedTests
     // is clicked. Gives the result and the value as text, read before the dialog is disposed.
     static (DialogResult Result, string Value) Run(Func<FeedResult> show, int index, Action<Form> act = null)
     {
-        DialogDriver.WhenShown(f => { act?.Invoke(f); DialogDriver.Click(DialogDriver.All<AnimationButton>(f).OrderBy(b => b.Left).ElementAt(index)); });
+        DialogDriver.Answer(index, act);
         var r = show();
         using (r.FeedBox) return (r.Result, DialogDriver.Text(r.Value));
     }

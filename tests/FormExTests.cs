@@ -85,11 +85,12 @@ public class FormExTests
     }
 }
 
-/// <summary>Drives the dialogs on the UI thread: acts once the next modal dialog shows, and closes
-/// any modal dialog still open after 4 s, so no test hangs.</summary>
+/// <summary>Drives the dialogs on the UI thread: once the next modal dialog shows, act runs on it and
+/// its button at index (left to right) is clicked; any modal dialog still open after 4 s is closed,
+/// so no test hangs.</summary>
 static class DialogDriver
 {
-    public static void WhenShown(Action<Form> act)
+    public static void Answer(int index, Action<Form> act)
     {
         var timer = new System.Windows.Forms.Timer { Interval = 100 };
         int ticks = 0;
@@ -97,7 +98,7 @@ static class DialogDriver
         timer.Tick += (s, e) =>
         {
             var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-            if (!done && form != null) { done = true; act(form); }
+            if (!done && form != null) { done = true; act?.Invoke(form); Click(Buttons(form)[index]); }
             if (++ticks > 40) { timer.Dispose(); Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close()); }
             else if (done && form == null) timer.Dispose();
         };
@@ -128,8 +129,10 @@ static class DialogDriver
 
     public static T[] All<T>(Control parent) => System.Collections.Accumulations.Controls(parent).OfType<T>().ToArray();
 
-    /// <summary>Texts of the dialog's buttons from left to right.</summary>
-    public static string Labels(Form f) => string.Join(" ", All<AnimationButton>(f).OrderBy(b => b.Left).Select(b => b.Text));
+    /// <summary>The dialog's buttons from left to right.</summary>
+    public static AnimationButton[] Buttons(Form f) => All<AnimationButton>(f).OrderBy(b => b.Left).ToArray();
+
+    public static string Labels(Form f) => string.Join(" ", Buttons(f).Select(b => b.Text));
 
     public static AnimationButton Button(Form f, string text) => All<AnimationButton>(f).First(b => b.Text == text);
 

@@ -13,7 +13,7 @@ public class NotifyTests
     static NotifyResult Run(Func<NotifyResult> show, int index, Action<Form> act = null)
     {
         Form window = null;
-        DialogDriver.WhenShown(f => { window = f; act?.Invoke(f); DialogDriver.Click(DialogDriver.All<AnimationButton>(f).OrderBy(b => b.Left).ElementAt(index)); });
+        DialogDriver.Answer(index, f => { window = f; act?.Invoke(f); });
         var r = show();
         if (!(r.Value is DataTable)) r.Value = DialogDriver.Text(r.Value);
         window?.Dispose();
