@@ -43,7 +43,7 @@ public class LoggingTests
     public void NewLogWritesItsFileAndKeepsAnEarlierOne()
     {
         string dir = NewFolder();
-        var log = new Logging("app", dir);
+        var log = new Logging("app", dir.TrimEnd(Path.DirectorySeparatorChar));
         Assert.Equal(dir + "app.logging", log.FullFileName);
         Log written = Xml.DeserializeFromFile<Log>(log.FullFileName);
         Assert.EndsWith(" - app", written.Assembly);
@@ -52,6 +52,9 @@ public class LoggingTests
         Xml.SerializeToFile(dir + "old.logging", EarlierLog("kept"));
         new Logging("old", dir);
         Assert.Equal("kept", Xml.DeserializeFromFile<Log>(dir + "old.logging").Elements.Single().Massage);
+
+        log.FilePath = log.FilePath + Path.DirectorySeparatorChar + "sub";
+        Assert.Equal(dir + "sub" + Path.DirectorySeparatorChar + "app.logging", log.FullFileName);
     }
 
     [Fact]

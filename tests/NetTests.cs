@@ -112,25 +112,38 @@ public class NetTests
         finally { pipe.Stop(); }
     }
 
-    // Job 9; a sender that writes a moment after connecting is heard as well. Stop ends it quietly.
+    // Job 9; made on a UI thread, it raises DataReceived there. A sender that writes a moment
+    // after connecting is heard as well. Stop ends it quietly.
     [Fact]
-    public void NetStreamPipe_RaisesDataReceivedWithTheText()
+    public void NetStreamPipe_RaisesDataReceivedWithTheTextOnTheUIThread()
     {
         int port = FreePort();
+        var old = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
+        var ui = Thread.CurrentThread;
         var pipe = new NetStreamPipe("127.0.0.1", port);
         var got = new BlockingCollection<string>();
-        pipe.DataReceived += (s, e) => got.Add(e.Data);
+        pipe.DataReceived += (s, e) => got.Add(Thread.CurrentThread == ui ? e.Data : "off the UI thread");
         pipe.Start();
+        Func<string> take = () =>
+        {
+            string text = null;
+            for (var end = DateTime.Now.AddSeconds(5); text == null && DateTime.Now < end; System.Windows.Forms.Application.DoEvents())
+                got.TryTake(out text, 10);
+            return text;
+        };
         try
         {
             SendRaw(IPAddress.Loopback, port, "App|Log|<a>ä</a>");
-            Assert.True(got.TryTake(out var text, 5000));
-            Assert.Equal("App|Log|<a>ä</a>", text);
+            Assert.Equal("App|Log|<a>ä</a>", take());
             SendRaw(IPAddress.Loopback, port, "late", 300);
-            Assert.True(got.TryTake(out text, 5000));
-            Assert.Equal("late", text);
+            Assert.Equal("late", take());
         }
-        finally { pipe.Stop(); }
+        finally
+        {
+            pipe.Stop();
+            SynchronizationContext.SetSynchronizationContext(old);
+        }
         Thread.Sleep(300);
     }
 }

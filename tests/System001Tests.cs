@@ -77,7 +77,10 @@ public class System001Tests
         c.AddRange(new[] { "a", "b" });
         c.Add("b");
         c.Insert(9, "a");
-        Assert.Equal(new[] { "a", "b" }, c.ToArray());
+        var walked = new List<string>();
+        foreach (string element in c)
+            walked.Add(element);
+        Assert.Equal(new[] { "a", "b" }, walked);
         c[1] = "a";
         Assert.Equal(2, c.RemoveEquals("a"));
         Assert.Empty(c.ToArray());

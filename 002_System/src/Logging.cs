@@ -104,7 +104,7 @@ namespace System
             set { _maxelements = value; }
         }
 
-        string _filepath = Assembly.GetEntryAssembly().Location;
+        string _filepath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
         /// <summary>
         /// Ruft den Speicherort der Ereignisdatei ab oder legt sie fest
         /// </summary>
@@ -112,10 +112,8 @@ namespace System
         [DefaultValue("")]
         public string FilePath
         {
-            // _filepath holds a file path and this returns its directory, e.g. C:\App\app.exe
-            // gives C:\App.
-            get { return Path.GetDirectoryName(_filepath); }
-            set { _filepath = Path.GetDirectoryName(value); }
+            get { return _filepath; }
+            set { _filepath = value; }
         }
 
         string _filename = Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location);

@@ -161,7 +161,7 @@ namespace System.Collections
         /// </summary>
         public IEnumerable<T> ToArray() => List.Cast<T>();
 
-        public IEnumerable<T> GetEnumerator()
+        public IEnumerator<T> GetEnumerator()
         {
             foreach (T element in List) yield return element;
             

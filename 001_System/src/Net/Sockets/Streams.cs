@@ -88,7 +88,11 @@ namespace System.Net.Sockets
                                     }
                                     datastream.Append(Encoding.UTF8.GetString(ms.ToArray(), 0, (int)ms.Length));
                                     if (datastream.Length > 0)
-                                        DataReceived?.Invoke(this, new ReceiveDateEventArgs(data: datastream.ToString()));
+                                        synccontext.Post(s =>
+                                        {
+                                            DataReceived?.Invoke(this, new ReceiveDateEventArgs(data: datastream.ToString()));
+                                        }
+                                        , null);
                                     readBuffer = new byte[0];
                                 }
                             }
