@@ -19,9 +19,12 @@ public class FeedTests
     [Fact]
     public void TextBoxDialogReturnsTheTypedTextAndItsButtonsLightUp()
     {
-        int hover = 0, animate = 1;
+        int hover = 0, animate = 1, panelTop = 0, titlebarBottom = 1;
         var r = Run(() => Feed.Show("Name?", FeedBoxButtons.OKCancel, FeedBoxType.TextBox, "An", "Feed"), 1, f =>
         {
+            // The panel lies below the dialog's title bar, which the top padding holds.
+            panelTop = DialogDriver.All<TableLayoutPanel>(f).Single().Top;
+            titlebarBottom = f.Padding.Top;
             DialogDriver.All<TextBox>(f).Single(t => t.Text == "An").Text = "Anna";
             var ok = DialogDriver.Button(f, "OK");
             DialogDriver.Hover(ok);
@@ -31,6 +34,7 @@ public class FeedTests
         Assert.Equal(DialogResult.OK, r.Result);
         Assert.Equal("Anna", r.Value);
         Assert.Equal(animate, hover);
+        Assert.InRange(panelTop, titlebarBottom, int.MaxValue);
     }
 
     [Theory]
@@ -39,13 +43,13 @@ public class FeedTests
     [InlineData(FeedBoxButtons.OKCancel, "Abbrechen OK", 0, DialogResult.Cancel)]
     [InlineData(FeedBoxButtons.YesNoCancel, "Nein Abbrechen Ja", 1, DialogResult.Cancel)]
     [InlineData(FeedBoxButtons.YesNoCancel, "Nein Abbrechen Ja", 2, DialogResult.Yes)]
-    public void ButtonSetsLayOutTheirButtonsAndOnlyTheRightOneFillsValue(FeedBoxButtons buttons, string labels, int index, DialogResult expected)
+    public void ButtonSetsLayOutTheirButtonsAndTheAffirmativeOneFillsValue(FeedBoxButtons buttons, string labels, int index, DialogResult expected)
     {
         string shown = null;
         var r = Run(() => Feed.Show("Sure?", buttons, FeedBoxType.TextBox, "v"), index, f => shown = DialogDriver.Labels(f));
         Assert.Equal(labels, shown);
         Assert.Equal(expected, r.Result);
-        Assert.Equal(expected == DialogResult.Yes ? "v" : null, r.Value);
+        Assert.Equal(expected == DialogResult.Yes || expected == DialogResult.OK ? "v" : null, r.Value);
     }
 
     [Theory]
@@ -74,7 +78,7 @@ public class FeedTests
     [Fact]
     public void TaskVariantAppliesTheDesignerAndReturnsTheSelection()
     {
-        var design = new FeedBoxDesigner(new Size(400, 250), Color.Navy, Color.Yellow, Color.Teal, Color.White);
+        var design = new FeedBoxDesigner(new Size(400, 250), new Font(FontFamily.GenericSansSerif, 11), Color.Navy, Color.Yellow, Color.Teal, Color.White, Color.Empty, Color.Empty, new Size(120, 40));
         string labels = null;
         var task = Feed.Show("Pick", FeedBoxButtons.OKCancel, FeedBoxType.Selection, design, new[] { "a", "b" }, fd =>
         {
@@ -96,6 +100,7 @@ public class FeedTests
         Assert.Equal("b", DialogDriver.Text(r.Value));
         Assert.Equal("Abbrechen OK", labels);
         Assert.Equal(new Size(400, 250), r.FeedBox.Size);
+        Assert.All(DialogDriver.Buttons(r.FeedBox), b => Assert.Equal(new Size(120, 40), b.Size));
         Assert.Equal(Color.Teal, r.FeedBox.BorderColor);
         Assert.All(DialogDriver.All<AnimationButton>(r.FeedBox), b => Assert.Equal((Color.Navy, Color.Yellow), (b.BackColor, b.ForeColor)));
         r.FeedBox.Dispose();

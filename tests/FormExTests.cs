@@ -39,6 +39,12 @@ public class FormExTests
             var shot = DialogDriver.Snap(f);
             Assert.Equal(Color.Teal.ToArgb(), shot.GetPixel(100, y).ToArgb());
             Assert.Equal(Color.Lime.ToArgb(), shot.GetPixel(7, 100).ToArgb());
+            int moves = 0, leaves = 0;
+            f.MouseMove += (s, e) => moves++;
+            f.MouseLeave += (s, e) => leaves++;
+            Win32API.SendMessage(f.Handle, 0x0200, IntPtr.Zero, (IntPtr)(100 << 16 | 100));
+            Win32API.SendMessage(f.Handle, 0x02A3, IntPtr.Zero, IntPtr.Zero);
+            Assert.Equal((1, 1), (moves, leaves));
             ClickAt(f, f.Width - 7 - w - w / 2, y);
             Assert.Equal(Screen.GetWorkingArea(f).Size, f.MaximumSize);
             Win32API.SendMessage(f.Handle, 0x0112, (IntPtr)0xF120, IntPtr.Zero);

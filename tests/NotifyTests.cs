@@ -105,7 +105,7 @@ public class NotifyTests
     [Fact]
     public void DesignerIsAppliedAndButtonsLightUpOnTheBorder()
     {
-        var design = new NotifyDesigner { BackColor = Color.Navy, ForeColor = Color.White, BorderColor = Color.Teal, Size = new Size(420, 220), Radius = 6, Titlebar = { BackColor = Color.Teal, ForeColor = Color.White } };
+        var design = new NotifyDesigner { BackColor = Color.Navy, ForeColor = Color.White, BorderColor = Color.Teal, Size = new Size(420, 220), Font = new Font(FontFamily.GenericSansSerif, 10), Radius = 6, Titlebar = { BackColor = Color.Teal, ForeColor = Color.White } };
         design.Buttons.BackColor = Color.Olive;
         design.Buttons.Radius = 4;
         Size size = Size.Empty;

@@ -290,7 +290,6 @@ namespace System.Windows.Forms
                     tlpFeed.RowStyles[1] = new RowStyle(SizeType.Percent, 50);
                     TextBox.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
                     tlpFeed.SetColumnSpan(TextBox, 4);
-                    tlpFeed.Anchor = AnchorStyles.Left | AnchorStyles.Right;
                     TextBox.Select();
                     // Puts the caret after any pre-filled text.
                     TextBox.SelectionStart = TextBox.TextLength;
@@ -373,9 +372,9 @@ namespace System.Windows.Forms
 
         #region ButtonClicks
         /// <summary>
-        /// Right is the affirmative button in every mode: OK for OKCancel, Yes otherwise. It is the
-        /// only button that fills Value; Left and Center leave Value as it was, null for a new
-        /// dialog.
+        /// Right is the affirmative button in every mode: OK for OKCancel, Yes otherwise. It and
+        /// the single OK button of OK mode fill Value; Left and Center otherwise leave Value as it
+        /// was, null for a new dialog.
         /// </summary>
         private void abtnRight_Click(object sender, EventArgs e)
         {
@@ -383,7 +382,11 @@ namespace System.Windows.Forms
                 DialogResult = DialogResult.OK;
             else
                 DialogResult = DialogResult.Yes;
+            TakeValue();
+        }
 
+        private void TakeValue()
+        {
             // Value holds a string for the text and Login types, GridView.SelectedRows for
             // DataSource and ListBox.SelectedItems for both list types. Message leaves it unset.
             switch (_feedtype)
@@ -417,6 +420,7 @@ namespace System.Windows.Forms
         private void abtnCenter_Click(object sender, EventArgs e)
         {
             DialogResult = Buttons == FeedBoxButtons.YesNoCancel ? DialogResult.Cancel : DialogResult.OK;
+            if (Buttons == FeedBoxButtons.OK) TakeValue();
         }
         private void abtnLeft_Click(object sender, EventArgs e)
         {
@@ -564,6 +568,10 @@ namespace System.Windows.Forms
             set
             {
                 _parent = value;
+                // Font, BackColor, ForeColor and both title bar colours are always applied, given
+                // or not. A designer built without a font therefore sets the dialog's Font to
+                // null. Font comes first, as the dialog and its buttons scale with it.
+                _parent.Font = Font;
                 // Width and Height are kept alongside Size, but only Size is applied here.
                 if (Size != Size.Empty) _parent.Size = Size;
                 if (ButtonBackColor != Color.Empty)
@@ -585,10 +593,6 @@ namespace System.Windows.Forms
                 // ButtonSize reaches only the buttons still in tlpFeed, so buttons removed for the
                 // chosen Buttons mode are skipped.
                 if (ButtonSize != Size.Empty) _parent.tlpFeed.Controls.OfType<AnimationButton>().ToList().ForEach(button => button.Size = ButtonSize);
-                // Font, BackColor, ForeColor and both title bar colours are always applied, given
-                // or not. A designer built without a font therefore sets the dialog's Font to
-                // null.
-                _parent.Font = Font;
                 // Goes through the FeedBox BackColor override, so the grid background follows.
                 _parent.BackColor = BackColor;
                 _parent.ForeColor = ForeColor;

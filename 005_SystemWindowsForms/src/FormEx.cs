@@ -574,6 +574,7 @@ namespace System.Windows.Forms
                 RefreshButtonHover(maximizebounds, PointToClient(Cursor.Position), out hovermax);
                 RefreshButtonHover(closebounds, PointToClient(Cursor.Position), out hoverclose);
                 base.WndProc(ref m);
+                return;
             }
             else if (m.Msg == 0x2a3 || m.Msg == 0x2a2)
             {
@@ -583,6 +584,7 @@ namespace System.Windows.Forms
                 RefreshButtonHover(maximizebounds, PointToClient(Cursor.Position), out hovermax);
                 RefreshButtonHover(closebounds, PointToClient(Cursor.Position), out hoverclose);
                 base.WndProc(ref m);
+                return;
             }
             else if (m.Msg == 0x0112) // Render size of form
             {

@@ -263,9 +263,10 @@ namespace System.Windows.Forms {
         }
         if (design.ForeColor != Color.Empty) ForeColor = design.ForeColor;
         if (design.BorderColor != Color.Empty) BorderColor = design.BorderColor;
-        if (design.Size != Size.Empty) Size = design.Size;
-        // Applied even when null; a null Font makes the control use its ambient font.
+        // Applied even when null; a null Font makes the control use its ambient font. It comes
+        // before Size, as the dialog scales with its font.
         Font = design.Font;
+        if (design.Size != Size.Empty) Size = design.Size;
         // Any positive radius rounds all corners; zero or less keeps them sharp.
         RoundedCorners = design.Radius > 0 ? RectangleCorners.All : RectangleCorners.None;
         Radius = design.Radius;
