@@ -14,14 +14,14 @@ public class DrawingTests
         try
         {
             using (var k = Registry.CurrentUser.CreateSubKey(Colors)) { k.SetValue("ActiveTitle", "10 20 30"); k.SetValue("TitleText", "255 255 255"); }
-            // R equals B in the accent values, so any byte order of the packed colour reads the same.
-            using (var k = Registry.CurrentUser.CreateSubKey(Dwm)) { k.SetValue("ColorizationColor", unchecked((int)0xC40078D7)); k.SetValue("AccentColor", unchecked((int)0xFF205020)); }
-            using (var k = Registry.CurrentUser.CreateSubKey(Accent)) k.SetValue("StartColorMenu", unchecked((int)0xFF104010));
+            // ColorizationColor is stored as 0xAARRGGBB, AccentColor and StartColorMenu as 0xAABBGGRR.
+            using (var k = Registry.CurrentUser.CreateSubKey(Dwm)) { k.SetValue("ColorizationColor", unchecked((int)0xC40078D7)); k.SetValue("AccentColor", unchecked((int)0xFFD77800)); }
+            using (var k = Registry.CurrentUser.CreateSubKey(Accent)) k.SetValue("StartColorMenu", unchecked((int)0xFF402010));
             Assert.Equal(Color.FromArgb(10, 20, 30), WindowsColors.ActiveTitle);
             Assert.Equal(Color.FromArgb(255, 255, 255), WindowsColors.TitleText);
             Assert.Equal(Color.FromArgb(0xC4, 0x00, 0x78, 0xD7), WindowsColors.Accent.ForeColor);
-            Assert.Equal(Color.FromArgb(0x20, 0x50, 0x20), WindowsColors.Accent.BackColor);
-            Assert.Equal(Color.FromArgb(0x10, 0x40, 0x10), WindowsColors.Accent.StartMenuBackColor);
+            Assert.Equal(Color.FromArgb(0, 120, 215), WindowsColors.Accent.BackColor);
+            Assert.Equal(Color.FromArgb(0x10, 0x20, 0x40), WindowsColors.Accent.StartMenuBackColor);
             Assert.Equal(Color.White, WindowsColors.ActiveTitle.GetReadableForeColor());
         }
         finally
@@ -45,7 +45,8 @@ public class DrawingTests
     [Fact]
     public void VisualizationRotatesMergesAndRoundsRectangles()
     {
-        Assert.Equal(new Point(5, 15), Visualization.RotatePoint(new Point(15, 5), new Point(5, 5), 90));
+        Assert.Equal(new Point(-60, 100), Visualization.RotatePoint(new Point(100, 60), Point.Empty, 90));
+        Assert.Equal(new Point(10, 0), Visualization.RotatePoint(new Point(10, 0), Point.Empty, 360));
         using (var red = Filled(Color.Red, 2)) using (var blue = Filled(Color.Blue, 5))
         using (var merged = new[] { red, blue, red }.Merge(new Size(20, 20), 2))
             Assert.Equal(new[] { Color.Red, Color.Blue, Color.Red }.Select(c => c.ToArgb()).Append(0),

@@ -52,6 +52,6 @@ public class ExtensionTests
     {
         Assert.Equal(new Rectangle(2, 4, 10, 11), new RectangleF(2.5f, 3.5f, 10.4f, 10.6f).ToRectangle());
         Assert.Equal(Color.FromArgb(255, 255, 110, 15), Color.FromArgb(128, 250, 100, 5).AddBirghtness(10));
-        Assert.Equal(Color.FromArgb(255, 240, 90, 5), Color.FromArgb(128, 250, 100, 5).AddBirghtness(-10));
+        Assert.Equal(Color.FromArgb(255, 240, 90, 0), Color.FromArgb(128, 250, 100, 5).AddBirghtness(-10));
     }
 }

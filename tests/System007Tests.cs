@@ -69,7 +69,7 @@ public class System007Tests
     {
         Assert.Equal("Lesen, Ausführen", FileSystemPermission.FileSystemRightsToString(FileSystemRights.ReadAndExecute | FileSystemRights.Synchronize));
         Assert.Equal("Dateien erstellen / Daten schreiben, Attribute lesen", FileSystemPermission.FileSystemRightsToString(FileSystemRights.WriteData | FileSystemRights.ReadAttributes));
-        Assert.Equal("Lesen, Löschen", FileSystemPermission.FileSystemRightsToString(new[] { FileSystemRights.Read, FileSystemRights.Synchronize, FileSystemRights.Delete }));
+        Assert.Equal("Ändern, Lesen", FileSystemPermission.FileSystemRightsToString(new[] { FileSystemRights.Modify | FileSystemRights.Synchronize, FileSystemRights.Synchronize, FileSystemRights.Read }));
         // an entry as GetDirectorySecurity builds it from an ACL rule; an unknown account keeps its name, SID "?"
         var p = new FileSystemPermission.Permission(0, new DirectoryInfo(Path.GetTempPath()), new NTAccount("s007-nobody"), AccessControlType.Deny,
             FileSystemRights.Modify | FileSystemRights.Synchronize, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, true);
@@ -101,13 +101,13 @@ public class System007Tests
         {
             var p = new PathEx(Path.Combine(dir, "a"), "x.txt");
             Assert.True(Directory.Exists(p.Directory));
-            Assert.Equal(Path.Combine(dir, "a") + "\\x.txt", p.FullName);
+            Assert.Equal(Path.Combine(dir, "a", "x.txt"), p.FullName);
             p = new PathEx(Path.Combine(dir, "b", "y.txt"));
             Assert.Equal(Path.Combine(dir, "b"), p.Directory);
             Assert.Equal("y.txt", p.Name);
             p.Directory = Path.Combine(dir, "c");
             Assert.True(Directory.Exists(p.Directory));
-            Assert.Equal(Path.Combine(dir, "c") + "\\y.txt", p.FullName);
+            Assert.Equal(Path.Combine(dir, "c", "y.txt"), p.FullName);
         }
         finally { Directory.Delete(dir, true); }
     }

@@ -59,13 +59,12 @@ namespace System.Drawing
             double angleInRadians = angleInDegrees * (Math.PI / 180);
             double cosTheta = Math.Cos(angleInRadians);
             double sinTheta = Math.Sin(angleInRadians);
-            // Casting truncates toward zero. Rotating (10,0) about (0,0) by 90 degrees gives
-            // (0,10) because the tiny cosine term truncates to 0.
+            // Rounded to the nearest pixel, so floating-point noise does not cost a pixel.
             return new Point()
             {
-                X = (int)(cosTheta * (pointToRotate.X - centerPoint.X) -
+                X = (int)Math.Round(cosTheta * (pointToRotate.X - centerPoint.X) -
                         sinTheta * (pointToRotate.Y - centerPoint.Y) + centerPoint.X),
-                Y = (int)(sinTheta * (pointToRotate.X - centerPoint.X) +
+                Y = (int)Math.Round(sinTheta * (pointToRotate.X - centerPoint.X) +
                         cosTheta * (pointToRotate.Y - centerPoint.Y) + centerPoint.Y)
             };
         }

@@ -95,10 +95,9 @@ namespace System.Drawing
                 get
                 {
                     var clr = (int)RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Default).OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Explorer\Accent", writable: false).GetValue("StartColorMenu");
-                    // The cast needs the value stored as a 32-bit integer. The hex round trip
-                    // gives back the same int, and ColorConverter reads its decimal text as one
-                    // packed ARGB value.
-                    return (Color)new ColorConverter().ConvertFromString(Int32.Parse(clr.ToString("X"), NumberStyles.HexNumber).ToString());
+                    // The cast needs the value stored as a 32-bit integer. Windows stores it as
+                    // 0xAABBGGRR, so red is the low byte.
+                    return Color.FromArgb((clr >> 24) & 0xFF, clr & 0xFF, (clr >> 8) & 0xFF, (clr >> 16) & 0xFF);
                 }
             }
             
@@ -122,7 +121,8 @@ namespace System.Drawing
                 get
                 {
                     var clr = (int)RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Default).OpenSubKey(@"SOFTWARE\Microsoft\Windows\DWM", writable: false).GetValue("AccentColor");
-                    return (Color)new ColorConverter().ConvertFromString(Int32.Parse(clr.ToString("X"), NumberStyles.HexNumber).ToString());
+                    // Stored as 0xAABBGGRR, as StartColorMenu is.
+                    return Color.FromArgb((clr >> 24) & 0xFF, clr & 0xFF, (clr >> 8) & 0xFF, (clr >> 16) & 0xFF);
                 }
             }
         }

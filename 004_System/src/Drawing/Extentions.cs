@@ -12,11 +12,11 @@ namespace System.Drawing
         }
         public static Color AddBirghtness(this Color color, int brightness)
         {
-            // Each channel gains brightness capped at 255, so R 250 plus 10 gives 255. A sum below
-            // zero leaves that channel unchanged. The result is always opaque.
-            return Color.FromArgb(color.R + (color.R + brightness > byte.MaxValue ? (byte.MaxValue - color.R) : ((color.R + brightness) < byte.MinValue ? 0 : brightness)),
-                color.G + (color.G + brightness > byte.MaxValue ? (byte.MaxValue - color.G) : ((color.G + brightness) < byte.MinValue ? 0 : brightness)),
-                color.B + (color.B + brightness > byte.MaxValue ? (byte.MaxValue - color.B) : ((color.B + brightness) < byte.MinValue ? 0 : brightness)));
+            // Each channel gains brightness capped at 255, so R 250 plus 10 gives 255, and at 0
+            // below. The result is always opaque.
+            return Color.FromArgb(color.R + (color.R + brightness > byte.MaxValue ? (byte.MaxValue - color.R) : ((color.R + brightness) < byte.MinValue ? -color.R : brightness)),
+                color.G + (color.G + brightness > byte.MaxValue ? (byte.MaxValue - color.G) : ((color.G + brightness) < byte.MinValue ? -color.G : brightness)),
+                color.B + (color.B + brightness > byte.MaxValue ? (byte.MaxValue - color.B) : ((color.B + brightness) < byte.MinValue ? -color.B : brightness)));
         }
     }
 }

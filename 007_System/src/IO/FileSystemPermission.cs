@@ -137,13 +137,9 @@ namespace System.IO
         {
             return string.Join(", ", rights.ToString().Split(',').Where(r => !r.Contains("Synchronize")).Select(r => (GerFileSystemRights)Enum.Parse(typeof(GerFileSystemRights), r.Replace(" ", ""))).Select(r => r.GetDescription()));
         }
-        /// <summary>
-        /// An element whose text contains Synchronize is dropped whole, even when other rights are
-        /// combined in it.
-        /// </summary>
         public static string FileSystemRightsToString(System.Security.AccessControl.FileSystemRights[] rights)
         {
-            return string.Join(", ", rights.Where(r => !r.ToString().Contains("Synchronize")).Select(r => (GerFileSystemRights)Enum.Parse(typeof(GerFileSystemRights), r.ToString().Replace(" ", ""))).Select(r => r.GetDescription()));
+            return string.Join(", ", rights.Select(r => FileSystemRightsToString(r)).Where(r => r != ""));
         }
 
         public class Permission

@@ -64,9 +64,8 @@ namespace System.IO
             {
                 System.IO.Directory.CreateDirectory(directory);
             }
-            // One trailing backslash is dropped before joining: "C:\a\" with "b.txt" gives
-            // "C:\a\b.txt". A doubled trailing backslash keeps one.
-            _fullname = string.Format("{0}\\{1}", directory.EndsWith("\\", StringComparison.OrdinalIgnoreCase) ? directory.Remove(directory.Length - 1, 1) : directory, name);
+            // Joined with the platform's separator: "C:\a\" or "C:\a" with "b.txt" gives "C:\a\b.txt".
+            _fullname = Path.Combine(directory, name);
         }
     }
 }
