@@ -112,6 +112,15 @@ public class NetTests
         finally { pipe.Stop(); }
     }
 
+    // Stands for a UI thread's context: what is posted to it runs when that thread pumps.
+    // (Mono's WindowsFormsSynchronizationContext posts to the first thread that made one.)
+    class QueueContext : SynchronizationContext
+    {
+        readonly BlockingCollection<Action> posted = new BlockingCollection<Action>();
+        public override void Post(SendOrPostCallback d, object state) => posted.Add(() => d(state));
+        public void Pump() { if (posted.TryTake(out var run, 10)) run(); }
+    }
+
     // Job 9; made on a UI thread, it raises DataReceived there. A sender that writes a moment
     // after connecting is heard as well. Stop ends it quietly.
     [Fact]
@@ -119,7 +128,8 @@ public class NetTests
     {
         int port = FreePort();
         var old = SynchronizationContext.Current;
-        SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
+        var context = new QueueContext();
+        SynchronizationContext.SetSynchronizationContext(context);
         var ui = Thread.CurrentThread;
         var pipe = new NetStreamPipe("127.0.0.1", port);
         var got = new BlockingCollection<string>();
@@ -128,8 +138,8 @@ public class NetTests
         Func<string> take = () =>
         {
             string text = null;
-            for (var end = DateTime.Now.AddSeconds(5); text == null && DateTime.Now < end; System.Windows.Forms.Application.DoEvents())
-                got.TryTake(out text, 10);
+            for (var end = DateTime.Now.AddSeconds(5); text == null && DateTime.Now < end; context.Pump())
+                got.TryTake(out text);
             return text;
         };
         try

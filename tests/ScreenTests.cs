@@ -8,6 +8,15 @@ using Xunit;
 // Needs the two screens of test.sh (0,0 and 1024,0, 1024x768 each).
 public class ScreenTests
 {
+    // Mono's WindowsFormsSynchronizationContext posts to the first thread that made one, which
+    // need not be this test's; this one posts to the form's own thread.
+    class FormContext : System.Threading.SynchronizationContext
+    {
+        readonly Control control;
+        public FormContext(Control control) { this.control = control; }
+        public override void Post(System.Threading.SendOrPostCallback d, object state) => control.BeginInvoke(d, state);
+    }
+
     // Runs each step 150 ms after the last on a UI thread (a shown form's message loop), then closes the form.
     static void Ui(params Action[] steps)
     {
@@ -17,7 +26,7 @@ public class ScreenTests
         {
             int i = 0;
             timer.Tick += (s, e) => { try { if (i < steps.Length && error == null) steps[i++](); else { timer.Stop(); form.Close(); } } catch (Exception x) { error = x; } };
-            form.Shown += (s, e) => timer.Start();
+            form.Shown += (s, e) => { System.Threading.SynchronizationContext.SetSynchronizationContext(new FormContext(form)); timer.Start(); };
             Application.Run(form);
         }
         if (error != null) throw new Exception("step failed", error);
