@@ -22,9 +22,11 @@ PIDS+=($!)
 for i in $(seq 100); do [ -e /tmp/.X11-unix/X$N ] && break; sleep 0.1; done
 export DISPLAY=:$N
 
-# SMTP server on loopback, writing each mail it takes into a Maildir.
-export SMTP_PORT=$(( 20000 + RANDOM % 10000 )) SMTP_MAILDIR=$WORK/mail
-/usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:$SMTP_PORT -c aiosmtpd.handlers.Mailbox "$SMTP_MAILDIR" &
+# SMTP server on loopback (tests/smtp_server.py): STARTTLS with its own certificate, which the
+# tests trust, and a login as user/secret; it writes each mail it takes into a Maildir.
+export SMTP_PORT=$(( 20000 + RANDOM % 10000 )) SMTP_MAILDIR=$WORK/mail SMTP_CERT=$WORK/smtp.crt
+openssl req -x509 -newkey rsa:2048 -nodes -subj /CN=localhost -days 2 -keyout "$WORK/smtp.key" -out "$SMTP_CERT" 2>/dev/null || exit 1
+/usr/bin/python3 -W ignore tests/smtp_server.py $SMTP_PORT "$SMTP_CERT" "$WORK/smtp.key" "$SMTP_MAILDIR" user secret &
 PIDS+=($!)
 
 # Directory server (slapd) filled from the LDIF in stubs/directory; exports its address and

@@ -36,9 +36,9 @@ public class DrawingTests
         // Only an average above 128 gives black.
         Assert.Equal(Color.White, Color.FromArgb(128, 128, 128).GetReadableForeColor());
         Assert.Equal(Color.Black, Color.FromArgb(255, 0, 132).GetReadableForeColor());
-        // Each channel runs from start to end on its own; step 0 repeats the start colour.
+        // Each channel runs from start to end on its own, in even steps between them.
         var list = Coloring.ColorList(Color.FromArgb(0, 200, 100), Color.FromArgb(100, 0, 20), 4);
-        Assert.Equal(new[] { "0 200 100", "0 200 100", "25 150 80", "50 100 60", "75 50 40", "100 0 20" }, list.Select(c => $"{c.R} {c.G} {c.B}"));
+        Assert.Equal(new[] { "0 200 100", "20 160 84", "40 120 68", "60 80 52", "80 40 36", "100 0 20" }, list.Select(c => $"{c.R} {c.G} {c.B}"));
         Assert.Equal(2, Coloring.ColorList(Color.Red, Color.Blue, 0).Count);
     }
 

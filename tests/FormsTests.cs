@@ -106,11 +106,18 @@ public class FormsTests
     [Fact]
     public void ControlMatrix_ErrorPaths()
     {
+        // Narrower than a cell: one column.
         var m = new ControlMatrix(100, 30, new Size(50, 200), 0, 0);
-        Assert.Throws<DivideByZeroException>(() => m.CreateDimensions(2));
-        Assert.Throws<DivideByZeroException>(() => new ControlMatrix(100, 30, new Size(300, 200), 0, 0).CreateDimensions(0));
+        m.CreateDimensions(2);
+        Assert.Equal(new[] { new Point(0, 0), new Point(0, 30) }, m.CellBounds.Select(r => r.Location));
         using (var f = Show())
+        {
+            // Resized before any control is added.
+            new ControlMatrix(f, new Size(100, 30));
+            f.ClientSize = new Size(50, 300);
+            Application.DoEvents();
             Assert.Throws<InvalidCastException>(() => new ControlMatrix(100, 30, new Size(300, 200), 0, 0).AutoAddControls<Button>(new Control[] { new Label() }, f));
+        }
     }
 
     [Fact]

@@ -37,21 +37,25 @@ public class NetTests
     public void GetIPv4_GivesTheIPv4AddressOfAHost() =>
         Assert.Equal(IPAddress.Loopback, System.Net.Net.GetIPv4("localhost"));
 
-    // Job 2: the mails reach the server's Maildir; the array overload sends one mail per address.
+    // Job 2: the mails reach the server's Maildir over TLS; the array overload sends one mail per
+    // address and gives Any when only some are sent.
     [Fact]
     public void SendMail_DeliversEachOverloadThroughTheServer()
     {
+        string cert = new System.Security.Cryptography.X509Certificates.X509Certificate(Environment.GetEnvironmentVariable("SMTP_CERT")).GetCertHashString();
+        ServicePointManager.ServerCertificateValidationCallback = (s, c, chain, errors) => c.GetCertHashString() == cert;
         var mail = new SendMail("127.0.0.1", int.Parse(Environment.GetEnvironmentVariable("SMTP_PORT")), "user", "secret");
         string tag = Guid.NewGuid().ToString("N");
         Assert.Equal(MailSendStatus.OK, mail.Send("a@example.org", "b@example.org", "Plain " + tag, "text"));
         Assert.Equal(MailSendStatus.OK, mail.Send(new MailAddress("a@example.org"), new MailAddress("b@example.org"), "Html " + tag, "<b>x</b>"));
         Assert.Equal(MailSendStatus.OK, mail.Send("a@example.org", new[] { "c@example.org", "d@example.org" }, "Many " + tag, "text"));
+        Assert.Equal(MailSendStatus.Any, mail.Send("a@example.org", new[] { "no address", "e@example.org" }, "Some " + tag, "text"));
 
         string dir = Path.Combine(Environment.GetEnvironmentVariable("SMTP_MAILDIR"), "new");
         string[] got = new string[0];
-        for (int i = 0; i < 50 && got.Length < 4; i++, Thread.Sleep(100))
+        for (int i = 0; i < 50 && got.Length < 5; i++, Thread.Sleep(100))
             got = Directory.Exists(dir) ? Directory.GetFiles(dir).Select(File.ReadAllText).Where(m => m.Contains(tag)).ToArray() : got;
-        Assert.Equal(4, got.Length);
+        Assert.Equal(5, got.Length);
         Assert.Contains("text/html", got.Single(m => m.Contains("Html " + tag)));
         Assert.Contains(got, m => m.Contains("To: c@example.org"));
         Assert.Contains(got, m => m.Contains("To: d@example.org"));
@@ -77,6 +81,9 @@ public class NetTests
         pipe.Start();
         try
         {
+            // A client that stays connected keeps no one else waiting.
+            var idle = new TcpClient();
+            idle.Connect(System.Net.Net.GetIPv4(Dns.GetHostName()), pipe.Port);
             pipe.Send(Dns.GetHostName(), new Point { X = 3, Name = "a|b" });
             Assert.True(got.TryTake(out var e, 5000));
             Assert.Equal(3, e.Data.X);
@@ -87,6 +94,7 @@ public class NetTests
             Assert.True(got.TryTake(out e, 5000));
             Assert.Equal(4, e.Data.X);
             Assert.False(got.TryTake(out e, 500));
+            idle.Close();
         }
         finally { pipe.Stop(); }
         Thread.Sleep(300);
@@ -104,12 +112,25 @@ public class NetTests
         Assert.True(errors.TryTake(out _, 5000));
 
         pipe.Start();
+        var old = SynchronizationContext.Current;
+        var context = new QueueContext();
+        SynchronizationContext.SetSynchronizationContext(context);
         try
         {
             SendRaw(System.Net.Net.GetIPv4(Dns.GetHostName()), pipe.Port, "not a pipe message");
             Assert.True(errors.TryTake(out _, 5000));
+            // A pipe whose port is taken cannot listen: its Start ends without an error.
+            var taken = new TcpListener(System.Net.Net.GetIPv4(Dns.GetHostName()), 0);
+            taken.Start();
+            new NetPipe<Point>(((IPEndPoint)taken.LocalEndpoint).Port).Start();
+            for (int i = 0; i < 20; i++) context.Pump();
+            taken.Stop();
         }
-        finally { pipe.Stop(); }
+        finally
+        {
+            pipe.Stop();
+            SynchronizationContext.SetSynchronizationContext(old);
+        }
     }
 
     // Stands for a UI thread's context: what is posted to it runs when that thread pumps.
@@ -144,8 +165,13 @@ public class NetTests
         };
         try
         {
-            SendRaw(IPAddress.Loopback, port, "App|Log|<a>ä</a>");
-            Assert.Equal("App|Log|<a>ä</a>", take());
+            using (var idle = new TcpClient())
+            {
+                // A client that stays connected keeps no one else waiting.
+                idle.Connect(IPAddress.Loopback, port);
+                SendRaw(IPAddress.Loopback, port, "App|Log|<a>ä</a>");
+                Assert.Equal("App|Log|<a>ä</a>", take());
+            }
             SendRaw(IPAddress.Loopback, port, "late", 300);
             Assert.Equal("late", take());
         }

@@ -96,8 +96,9 @@ public class ScreenTests
                         Desktop.Anchor(form, screen, h.Key), Desktop.Anchor(form, id, h.Key), Desktop.Anchor(form, h.Key),
                         Desktop.Anchor(form, screen, h.Key, 8), Desktop.Anchor(form, id, h.Key, 8), Desktop.Anchor(form, h.Key, 8) });
                 }
-                // None keeps the control's Location relative to the screen origin.
-                Assert.Equal(new Point(form.Left + screen.Bounds.X, form.Top), Desktop.Anchor(form, id, DesktopAnchor.None));
+                // None keeps the control where it is.
+                Assert.All(new[] { Desktop.Anchor(form, screen, DesktopAnchor.None), Desktop.Anchor(form, id, DesktopAnchor.None), Desktop.Anchor(form, DesktopAnchor.None),
+                    Desktop.Anchor(form, screen, DesktopAnchor.None, 8), Desktop.Anchor(form, id, DesktopAnchor.None, 8) }, p => Assert.Equal(form.Location, p));
             }
     }
 

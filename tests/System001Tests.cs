@@ -81,6 +81,8 @@ public class System001Tests
         foreach (string element in c)
             walked.Add(element);
         Assert.Equal(new[] { "a", "b" }, walked);
+        c["b"] = "B";
+        Assert.Equal(new[] { "a", "B" }, c.ToArray());
         c[1] = "a";
         Assert.Equal(2, c.RemoveEquals("a"));
         Assert.Empty(c.ToArray());
@@ -92,10 +94,17 @@ public class System001Tests
         public override void Post(SendOrPostCallback d, object state) => d(state);
     }
 
-    static Delay NewDelay(double waitIncrease, int speed)
+    // Runs what was posted to it only when the test says so, as a busy UI thread would.
+    class LaterContext : SynchronizationContext
+    {
+        public readonly BlockingCollection<SendOrPostCallback> Posted = new BlockingCollection<SendOrPostCallback>();
+        public override void Post(SendOrPostCallback d, object state) => Posted.Add(d);
+    }
+
+    static Delay NewDelay(double waitIncrease, int speed, SynchronizationContext context = null)
     {
         var old = SynchronizationContext.Current;
-        SynchronizationContext.SetSynchronizationContext(new InlineContext());
+        SynchronizationContext.SetSynchronizationContext(context ?? new InlineContext());
         try { return new Delay(waitIncrease, 0, speed, 0, 10); }
         finally { SynchronizationContext.SetSynchronizationContext(old); }
     }
@@ -128,6 +137,20 @@ public class System001Tests
         Assert.Equal(Enumerable.Repeat(Delay.Prevent.Increase, 10).Concat(Enumerable.Repeat(Delay.Prevent.Decrease, 10)), directions);
         Assert.Equal(Enumerable.Range(0, 10).Select(i => 5 + 1.5 * i), Run(d, fin => d.Increase(onFin: fin)).values);
         Assert.Equal(5, Run(d, fin => d.Decrease(onFin: fin)).end);
+    }
+
+    // Events that run after the worker has gone on still carry their own step.
+    [Fact]
+    public void Delay_LateEventsCarryTheirStep()
+    {
+        var later = new LaterContext();
+        var d = NewDelay(0, 90, later);
+        var values = new List<double>();
+        d.ValueChanged += (s, e) => values.Add(e.CurrentValue);
+        d.Increase();
+        for (int i = 0; i < 500 && later.Posted.Count < 21; i++) Thread.Sleep(10);
+        foreach (var run in later.Posted.ToArray()) run(null);
+        Assert.Equal(Enumerable.Range(0, 10).Select(i => (double)i), values);
     }
 
     // Break stops a run while it waits and while it steps; Reset starts over from the start value.

@@ -42,11 +42,12 @@ public class System007Tests
         finally { File.Delete(f); }
     }
 
-    [Fact] // job 25: rooted paths pass with allowRelativePaths, relative and malformed ones fail
+    [Fact] // job 25: relative paths pass only with allowRelativePaths; malformed ones fail
     public void IsValidPathRules()
     {
         Assert.True(Verifying.IsValidPath(Path.GetTempPath(), true));
-        Assert.False(Verifying.IsValidPath("a/b", true));
+        Assert.True(Verifying.IsValidPath("a/b", true));
+        Assert.False(Verifying.IsValidPath("a/b"));
         Assert.False(Verifying.IsValidPath(""));
     }
 
@@ -108,6 +109,8 @@ public class System007Tests
             p.Directory = Path.Combine(dir, "c");
             Assert.True(Directory.Exists(p.Directory));
             Assert.Equal(Path.Combine(dir, "c", "y.txt"), p.FullName);
+            Assert.Equal("z.txt", new PathEx("z.txt").FullName);
+            Assert.Equal(Path.GetPathRoot(dir), new PathEx(Path.GetPathRoot(dir)).FullName);
         }
         finally { Directory.Delete(dir, true); }
     }
@@ -127,15 +130,20 @@ public class System007Tests
                 using (var c = k.CreateSubKey(@"shell\open\command")) c.SetValue("", "\"" + exe + "\"");
                 using (var c = k.CreateSubKey("DefaultIcon")) c.SetValue("", "\"" + exe + "\",0");
             }
-            Assert.Contains(new System.Collections.Generic.KeyValuePair<string, string>(name, "\"" + exe + "\""), RegistryEx.GetInstalledBrowsersPath());
+            // no command key, and an icon without ",index"
+            using (var k = lm.CreateSubKey(root + "\\" + name + "Bare"))
+            {
+                k.SetValue("", name + "Bare");
+                using (var c = k.CreateSubKey("DefaultIcon")) c.SetValue("", exe);
+            }
+            Assert.Contains(new System.Collections.Generic.KeyValuePair<string, string>(name, "\"" + exe + "\""), RegistryEx.GetInstalledBrowsersPath().ToList());
             var key = RegistryEx.GetInstalledBrowsersRegKey().Single(p => p.Key == name).Value;
             using (key) Assert.EndsWith(name.ToLowerInvariant(), key.Name.ToLowerInvariant());
-            using (var k = lm.CreateSubKey(root + "\\" + name + "Bare")) k.SetValue("", name + "Bare");
             var all = RegistryEx.GetInstalledBrowsers().ToList();
             var b = all.Single(x => x.Name == name);
             Assert.Equal(new[] { exe, exe, System.Diagnostics.FileVersionInfo.GetVersionInfo(exe).FileVersion }, new[] { b.Path, b.IconPath, b.Version });
             b = all.Single(x => x.Name == name + "Bare");
-            Assert.Equal(new[] { "unknown", "unknown", "unknown" }, new[] { b.Path, b.IconPath, b.Version });
+            Assert.Equal(new[] { "unknown", exe, "unknown" }, new[] { b.Path, b.IconPath, b.Version });
         }
         finally
         {

@@ -212,7 +212,7 @@ namespace System
 
                 _steps = (max - min) / (_speed < 100 ? 100 - _speed : 1);
 
-                while (wait >= 0)
+                while (wait > 0)
                 {
                     if (prevent == Prevent.Decrease)
                     {
@@ -239,8 +239,12 @@ namespace System
                     _isprocessing = Prevent.Decrease;
 
                     Thread.Sleep(10);
-                    asyncOps.Post(s => { onDo?.Invoke(currentValue, _steps); }, null);
-                    asyncOps.Post(x => { ValueChanged?.Invoke(this, new DelayEventArgs(currentValue, _steps, _count, prevent)); }, null);
+                    // The posted callbacks may run later, so they get this step's values.
+                    double value = currentValue, steps = _steps;
+                    int count = _count;
+                    Prevent direction = prevent;
+                    asyncOps.Post(s => { onDo?.Invoke(value, steps); }, null);
+                    asyncOps.Post(x => { ValueChanged?.Invoke(this, new DelayEventArgs(value, steps, count, direction)); }, null);
                     currentValue -= _steps;
                     _count -= 1;
                 }
@@ -263,7 +267,7 @@ namespace System
 
                 _steps = (max - min) / (_speed < 100 ? 100 - _speed : 1);
 
-                while (wait >= 0)
+                while (wait > 0)
                 {
                     if (prevent == Prevent.Decrease)
                     {
@@ -290,8 +294,12 @@ namespace System
                     _isprocessing = Prevent.Decrease;
 
                     Thread.Sleep(10);
-                    asyncOps.Post(s => { onDo?.Invoke(currentValue, _steps); }, null);
-                    asyncOps.Post(x => { ValueChanged?.Invoke(this, new DelayEventArgs(currentValue, _steps, _count, prevent)); }, null);
+                    // The posted callbacks may run later, so they get this step's values.
+                    double value = currentValue, steps = _steps;
+                    int count = _count;
+                    Prevent direction = prevent;
+                    asyncOps.Post(s => { onDo?.Invoke(value, steps); }, null);
+                    asyncOps.Post(x => { ValueChanged?.Invoke(this, new DelayEventArgs(value, steps, count, direction)); }, null);
                     currentValue -= _steps;
                     _count -= 1;
                 }
@@ -312,7 +320,7 @@ namespace System
 
                 _steps = (max - min) / (_speed < 100 ? 100 - _speed : 1);
 
-                while (wait >= 0)
+                while (wait > 0)
                 {
                     if (prevent == Prevent.Increase)
                     {
@@ -340,8 +348,12 @@ namespace System
                     _isprocessing = Prevent.Increase;
 
                     Thread.Sleep(10);
-                    asyncOps.Post(s => { onDo?.Invoke(currentValue, _steps); }, null);
-                    asyncOps.Post(x => { ValueChanged?.Invoke(this, new DelayEventArgs(currentValue, _steps, _count, prevent)); }, null);
+                    // The posted callbacks may run later, so they get this step's values.
+                    double value = currentValue, steps = _steps;
+                    int count = _count;
+                    Prevent direction = prevent;
+                    asyncOps.Post(s => { onDo?.Invoke(value, steps); }, null);
+                    asyncOps.Post(x => { ValueChanged?.Invoke(this, new DelayEventArgs(value, steps, count, direction)); }, null);
                     currentValue += _steps;
                     _count += 1;
 
@@ -365,7 +377,7 @@ namespace System
 
                 _steps = (max - min) / (_speed < 100 ? 100 - _speed : 1);
 
-                while (wait >= 0)
+                while (wait > 0)
                 {
                     if (prevent == Prevent.Increase)
                     {
@@ -393,8 +405,12 @@ namespace System
                     _isprocessing = Prevent.Increase;
 
                     Thread.Sleep(10);
-                    asyncOps.Post(s => { onDo?.Invoke(currentValue, _steps); }, null);
-                    asyncOps.Post(x => { ValueChanged?.Invoke(this, new DelayEventArgs(currentValue, _steps, _count, prevent)); }, null);
+                    // The posted callbacks may run later, so they get this step's values.
+                    double value = currentValue, steps = _steps;
+                    int count = _count;
+                    Prevent direction = prevent;
+                    asyncOps.Post(s => { onDo?.Invoke(value, steps); }, null);
+                    asyncOps.Post(x => { ValueChanged?.Invoke(this, new DelayEventArgs(value, steps, count, direction)); }, null);
                     currentValue += _steps;
                     _count += 1;
 

@@ -151,8 +151,11 @@ namespace System
             {
                 _autohandledexception = value;
 
-                // Handlers are attached or detached only through this setter. The field's initial
-                // true subscribes nothing until a value is assigned.
+                // Handlers are attached or detached only through this setter, which the
+                // constructors call with the field's initial true. Detaching first keeps a
+                // repeated true from attaching them twice.
+                Application.ThreadException -= Application_ThreadException;
+                AppDomain.CurrentDomain.UnhandledException -= CurrentDomain_UnhandledException;
                 if (_autohandledexception)
                 {
                     Application.ThreadException += Application_ThreadException;
@@ -242,6 +245,7 @@ namespace System
             previouslog = EmptyLog();
 
             previousloaded = false;
+            AutoHandledException = _autohandledexception;
             GetMemoryLogging();
             GetPreviousLog();
         }
@@ -341,7 +345,7 @@ namespace System
                 SystemName = Environment.MachineName,
                 User = new User
                 {
-                    SID = WindowsIdentity.GetCurrent().User.AccountDomainSid.Value,
+                    SID = WindowsIdentity.GetCurrent().User.Value,
                     Domain = Environment.UserDomainName,
                     UserName = Environment.UserName,
                     DisplayName = UserPrincipal.Current.DisplayName,

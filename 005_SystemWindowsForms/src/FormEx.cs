@@ -484,46 +484,61 @@ namespace System.Windows.Forms
                 // Only the top corners of RoundedCorners are rounded here, so the lower edge of
                 // the bar meets the client area straight. The border colour is used when
                 // TitlebarBackColor is Empty.
-                e.Graphics.FillPath(new SolidBrush(_titlebarbackcolor == Color.Empty ? _bordercolor : _titlebarbackcolor), titlebarbounds.ToRoundedRectangle(_radius, (_roundedcorners.GetFlags().Contains(RectangleCorners.TopLeft) ? RectangleCorners.TopLeft : RectangleCorners.None) | (_roundedcorners.GetFlags().Contains(RectangleCorners.TopRight) ? RectangleCorners.TopRight : RectangleCorners.None)));
+                using (var brush = new SolidBrush(_titlebarbackcolor == Color.Empty ? _bordercolor : _titlebarbackcolor))
+                    e.Graphics.FillPath(brush, titlebarbounds.ToRoundedRectangle(_radius, (_roundedcorners.GetFlags().Contains(RectangleCorners.TopLeft) ? RectangleCorners.TopLeft : RectangleCorners.None) | (_roundedcorners.GetFlags().Contains(RectangleCorners.TopRight) ? RectangleCorners.TopRight : RectangleCorners.None)));
                 if (Text != string.Empty)
+                using (var brush = new SolidBrush(_titlebarforecolor))
                 {
-                    if (ShowIcon) e.Graphics.DrawString("|", Font, new SolidBrush(_titlebarforecolor), titletextbounds, new StringFormat() { Alignment = StringAlignment.Near, LineAlignment = StringAlignment.Center });
+                    if (ShowIcon) using (var format = new StringFormat() { Alignment = StringAlignment.Near, LineAlignment = StringAlignment.Center }) e.Graphics.DrawString("|", Font, brush, titletextbounds, format);
                     // Three spaces on each side, with MeasureTrailingSpaces, keep a gap between
                     // the text and the separators for any alignment.
-                    e.Graphics.DrawString("   " + Text + "   ", Font, new SolidBrush(_titlebarforecolor), titletextbounds, new StringFormat() { Alignment = _textalign, LineAlignment = StringAlignment.Center, FormatFlags = StringFormatFlags.MeasureTrailingSpaces });
+                    using (var format = new StringFormat() { Alignment = _textalign, LineAlignment = StringAlignment.Center, FormatFlags = StringFormatFlags.MeasureTrailingSpaces })
+                        e.Graphics.DrawString("   " + Text + "   ", Font, brush, titletextbounds, format);
                     // This separator sits before the buttons. With minimise and maximise both off
                     // it is moved 8 pixels left.
-                    if (ControlBox && (_closebox || MaximizeBox || MinimizeBox)) e.Graphics.DrawString("| ", Font, new SolidBrush(_titlebarforecolor), !(_minimizebox || _maximizebox) ? new Rectangle(titletextbounds.Location, new Size(titletextbounds.Width - 8, titletextbounds.Height)) : titletextbounds, new StringFormat() { Alignment = StringAlignment.Far, LineAlignment = StringAlignment.Center, FormatFlags = StringFormatFlags.MeasureTrailingSpaces });
+                    if (ControlBox && (_closebox || MaximizeBox || MinimizeBox)) using (var format = new StringFormat() { Alignment = StringAlignment.Far, LineAlignment = StringAlignment.Center, FormatFlags = StringFormatFlags.MeasureTrailingSpaces }) e.Graphics.DrawString("| ", Font, brush, !(_minimizebox || _maximizebox) ? new Rectangle(titletextbounds.Location, new Size(titletextbounds.Width - 8, titletextbounds.Height)) : titletextbounds, format);
                 }
-                if (Icon != null) e.Graphics.DrawImage(Icon.ToBitmap(), iconbounds);
+                if (Icon != null) using (var icon = Icon.ToBitmap()) e.Graphics.DrawImage(icon, iconbounds);
                 if (CloseBox)
                 {
-                    e.Graphics.FillPath(new SolidBrush(hoverclose ? closeboxbackcolor.AddBirghtness(120) : closeboxbackcolor), closebounds.ToRoundedRectangle(_radius, _roundedcorners.GetFlags().Contains(RectangleCorners.TopRight) ? RectangleCorners.TopRight : RectangleCorners.None)); //close
+                    using (var brush = new SolidBrush(hoverclose ? closeboxbackcolor.AddBirghtness(120) : closeboxbackcolor))
+                        e.Graphics.FillPath(brush, closebounds.ToRoundedRectangle(_radius, _roundedcorners.GetFlags().Contains(RectangleCorners.TopRight) ? RectangleCorners.TopRight : RectangleCorners.None)); //close
                     // At a scaling factor of 1 or less the glyph box is moved up 2 pixels.
                     var titlebounds = Win32API.GetScalingFactor(System.Windows.Forms.Screen.FromHandle(Handle)) > 1M ? closebounds : new Rectangle(closebounds.X, closebounds.Y - 2, closebounds.Width, closebounds.Height);
                     // Button symbols are single letters drawn in the Webdings font.
-                    e.Graphics.DrawString("r", new Font("WebDings", Font.Size), new SolidBrush(Color.White), titlebounds, new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center, Trimming = StringTrimming.None, FormatFlags = StringFormatFlags.NoFontFallback | StringFormatFlags.NoWrap | StringFormatFlags.LineLimit | StringFormatFlags.NoClip });
+                    using (var font = new Font("WebDings", Font.Size))
+                    using (var format = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center, Trimming = StringTrimming.None, FormatFlags = StringFormatFlags.NoFontFallback | StringFormatFlags.NoWrap | StringFormatFlags.LineLimit | StringFormatFlags.NoClip })
+                        e.Graphics.DrawString("r", font, Brushes.White, titlebounds, format);
                 }
                 if (MaximizeBox)
                 {
-                    e.Graphics.FillRectangle(new SolidBrush(hovermax ? maximizeboxbackcolor.AddBirghtness(120) : maximizeboxbackcolor), maximizebounds); //maximize
+                    using (var brush = new SolidBrush(hovermax ? maximizeboxbackcolor.AddBirghtness(120) : maximizeboxbackcolor))
+                        e.Graphics.FillRectangle(brush, maximizebounds); //maximize
                     var titlebounds = Win32API.GetScalingFactor(System.Windows.Forms.Screen.FromHandle(Handle)) > 1M ? maximizebounds : new Rectangle(maximizebounds.X, maximizebounds.Y - 2, maximizebounds.Width, maximizebounds.Height);
                     // The symbol is white when the fore colour equals the border colour, so it
                     // stays visible on boxes filled with the border colour.
-                    e.Graphics.DrawString("1", new Font("WebDings", Font.Size), new SolidBrush(_titlebarforecolor == _bordercolor ? Color.White : _titlebarforecolor), titlebounds, new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center });
+                    using (var font = new Font("WebDings", Font.Size))
+                    using (var brush = new SolidBrush(_titlebarforecolor == _bordercolor ? Color.White : _titlebarforecolor))
+                    using (var format = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
+                        e.Graphics.DrawString("1", font, brush, titlebounds, format);
                 }
                 if (MinimizeBox)
                 {
-                    e.Graphics.FillRectangle(new SolidBrush(hovermin ? minimizeboxbackcolor.AddBirghtness(120) : minimizeboxbackcolor), minimizebounds); //minimize
+                    using (var brush = new SolidBrush(hovermin ? minimizeboxbackcolor.AddBirghtness(120) : minimizeboxbackcolor))
+                        e.Graphics.FillRectangle(brush, minimizebounds); //minimize
                     var titlebounds = Win32API.GetScalingFactor(System.Windows.Forms.Screen.FromHandle(Handle)) > 1M ? minimizebounds : new Rectangle(minimizebounds.X, minimizebounds.Y - 2, minimizebounds.Width, minimizebounds.Height);
-                    e.Graphics.DrawString("0", new Font("WebDings", Font.Size), new SolidBrush(_titlebarforecolor == _bordercolor ? Color.White : _titlebarforecolor), titlebounds, new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center });
+                    using (var font = new Font("WebDings", Font.Size))
+                    using (var brush = new SolidBrush(_titlebarforecolor == _bordercolor ? Color.White : _titlebarforecolor))
+                    using (var format = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
+                        e.Graphics.DrawString("0", font, brush, titlebounds, format);
                 }
             }
             // At runtime the transparency key makes the grip area see-through. In the designer it
             // is light grey so it stays visible.
-            if (gripregion != null) e.Graphics.FillRegion(new SolidBrush(DesignMode ? Color.FromArgb(247, 247, 247) : transparencykey), gripregion);
+            if (gripregion != null) using (var brush = new SolidBrush(DesignMode ? Color.FromArgb(247, 247, 247) : transparencykey)) e.Graphics.FillRegion(brush, gripregion);
             // The border is drawn last so it lies over the title bar and the grip fill.
-            e.Graphics.DrawPath(new Pen(_bordercolor, _borderwidth) { Alignment = PenAlignment.Right }, borderbounds.ToRoundedRectangle(_radius, _roundedcorners));
+            using (var pen = new Pen(_bordercolor, _borderwidth) { Alignment = PenAlignment.Right })
+                e.Graphics.DrawPath(pen, borderbounds.ToRoundedRectangle(_radius, _roundedcorners));
         }
 
         protected override void OnSizeChanged(EventArgs e)
@@ -636,8 +651,9 @@ namespace System.Windows.Forms
             {
                 var s = Size;
                 // For WM_NCHITTEST the lParam holds screen coordinates in its low and high words.
-                // Point(int) splits them before they are converted to client coordinates.
-                var p = new Point(m.LParam.ToInt32());
+                // Point(int) splits them before they are converted to client coordinates. The
+                // cast keeps the low 32 bits, as a 64-bit lParam holds them zero-extended.
+                var p = new Point(unchecked((int)m.LParam.ToInt64()));
                 var client = PointToClient(p);
                 // Keys are the Win32 hit-test codes: 0x0A left, 0x0B right, 0x0C top, 0x0D top
                 // left, 0x0E top right, 0x0F bottom, 0x10 bottom left and 0x11 bottom right.

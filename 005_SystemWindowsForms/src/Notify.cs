@@ -168,8 +168,8 @@ namespace System.Windows.Forms {
           listview.Dock = DockStyle.Fill;
           listview.SelectedIndexChanged += (object sender, EventArgs e) => _value = listview.SelectedItems; //an value übergeben
           if (_source != null) {
-            // Type checks are exact runtime types; derived or other collection types add no items.
-            if (_source.GetType() == typeof(IEnumerable<ListViewItem>)) {
+            // Lists, arrays and lazily evaluated sequences of items all pass the first check.
+            if (_source is IEnumerable<ListViewItem>) {
               listview.Items.AddRange(((IEnumerable<ListViewItem>)_source).ToArray());
             } else if (_source.GetType() == typeof(List<ListViewItem>)) {
               listview.Items.AddRange(((List<ListViewItem>)_source).ToArray());

@@ -43,9 +43,9 @@ namespace System
 
                 if (allowRelativePaths)
                 {
-                    // With allowRelativePaths true, the path must still be rooted, so "a\b" gives
-                    // false.
-                    isValid = System.IO.Path.IsPathRooted(path);
+                    // With allowRelativePaths true, a relative path is judged by its full path
+                    // against the working folder, so "a\b" gives true.
+                    isValid = System.IO.Path.IsPathRooted(fullPath);
                 }
                 else
                 {

@@ -34,14 +34,14 @@ namespace System.Drawing
             // startcolor always comes first and endcolor last. When counts is zero or negative the
             // loop is skipped and the list holds just those two.
             List<Color> clrs = new List<Color> { startcolor };
-            // Step i adds i/counts of the span, so i = 0 repeats startcolor and the list holds
-            // counts + 2 entries. Red from 0 to 100 with counts 4 gives 0, 0, 25, 50, 75, 100.
+            // Step i adds (i + 1)/(counts + 1) of the span, so the list holds counts + 2 evenly
+            // spaced entries. Red from 0 to 100 with counts 4 gives 0, 20, 40, 60, 80, 100.
             for (int i = 0; i < counts; i++)
             {
                 // The division only runs inside the loop, where counts is at least 1.
-                int red = st + ((et - st) * i / counts);
-                int green = sr + ((er - sr) * i / counts);
-                int blue = su + ((eu - su) * i / counts);
+                int red = st + ((et - st) * (i + 1) / (counts + 1));
+                int green = sr + ((er - sr) * (i + 1) / (counts + 1));
+                int blue = su + ((eu - su) * (i + 1) / (counts + 1));
                 clrs.Add(Color.FromArgb(red, green, blue));
             }
             clrs.Add(endcolor);

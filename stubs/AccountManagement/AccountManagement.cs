@@ -102,7 +102,7 @@ namespace System.DirectoryServices.AccountManagement
         public static GroupPrincipal FindByIdentity(PrincipalContext context, string identityValue) => context.FindGroup(identityValue) as GroupPrincipal;
     }
 
-    public class PrincipalSearcher
+    public class PrincipalSearcher : IDisposable
     {
         readonly Principal example;
 
@@ -110,9 +110,11 @@ namespace System.DirectoryServices.AccountManagement
 
         /// <summary>Every user: the project only searches with an empty UserPrincipal.</summary>
         public PrincipalSearchResult<Principal> FindAll() => new PrincipalSearchResult<Principal>(example.Context.Users());
+
+        public void Dispose() { }
     }
 
-    public class PrincipalSearchResult<T> : IEnumerable<T>
+    public class PrincipalSearchResult<T> : IEnumerable<T>, IDisposable
     {
         readonly IEnumerable<T> items;
 
@@ -121,5 +123,7 @@ namespace System.DirectoryServices.AccountManagement
         public IEnumerator<T> GetEnumerator() => items.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        public void Dispose() { }
     }
 }

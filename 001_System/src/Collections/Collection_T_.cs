@@ -20,7 +20,7 @@ namespace System.Collections
 
         public virtual T this[T element]
         {
-            get => element; set => element = value;
+            get => element; set => List[List.IndexOf(element)] = value;
         }
 
         public virtual void Add(T element)

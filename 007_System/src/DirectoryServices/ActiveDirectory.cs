@@ -14,8 +14,9 @@ namespace System.DirectoryServices
         {
             PrincipalContext yourDomain = domaincontext;
             UserPrincipal qbeUser = new UserPrincipal(yourDomain);
-            PrincipalSearcher srch = new PrincipalSearcher(qbeUser);
-            foreach (var found in srch.FindAll())
+            using PrincipalSearcher srch = new PrincipalSearcher(qbeUser);
+            using PrincipalSearchResult<Principal> all = srch.FindAll();
+            foreach (var found in all)
                 yield return found;
         }
 
@@ -47,7 +48,7 @@ namespace System.DirectoryServices
             UserPrincipal user = UserPrincipal.FindByIdentity(yourDomain, username);
             if (user != null)
             {
-                PrincipalSearchResult<Principal> groups = getdistributiongroups ? user.GetGroups() : user.GetAuthorizationGroups();
+                using PrincipalSearchResult<Principal> groups = getdistributiongroups ? user.GetGroups() : user.GetAuthorizationGroups();
                 foreach (Principal p in groups)
                 {
                     if (p is GroupPrincipal)
@@ -68,7 +69,7 @@ namespace System.DirectoryServices
             UserPrincipal user = UserPrincipal.FindByIdentity(yourDomain, username);
             if (user != null)
             {
-                PrincipalSearchResult<Principal> groups = getdistributiongroups ? user.GetGroups() : user.GetAuthorizationGroups();
+                using PrincipalSearchResult<Principal> groups = getdistributiongroups ? user.GetGroups() : user.GetAuthorizationGroups();
                 foreach (Principal p in groups)
                 {
                     if (p is GroupPrincipal)
@@ -89,7 +90,7 @@ namespace System.DirectoryServices
             UserPrincipal user = UserPrincipal.FindByIdentity(yourDomain, username);
             if (user != null)
             {
-                PrincipalSearchResult<Principal> groups = user.GetAuthorizationGroups();
+                using PrincipalSearchResult<Principal> groups = user.GetAuthorizationGroups();
                 foreach (Principal p in groups)
                 {
                     if (p is GroupPrincipal)

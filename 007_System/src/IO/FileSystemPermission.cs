@@ -260,9 +260,9 @@ namespace System.IO
         public class Directory
         {
             /// <summary>
-            /// Returns true only when one Allow rule for a group of the current user grants every
-            /// requested bit. Rules naming the user's own SID and Deny rules are not examined. An
-            /// empty path or any error gives false.
+            /// Rules for the current user's own SID or one of the user's groups are read in ACL
+            /// order: a Deny rule for any requested bit gives false, and one Allow rule granting
+            /// every requested bit gives true. An empty path or any error gives false.
             /// </summary>
             public static bool HasPermission(string DirectoryPath, System.Security.AccessControl.FileSystemRights AccessRight)
             {
@@ -271,11 +271,14 @@ namespace System.IO
                 try
                 {
                     System.Security.AccessControl.AuthorizationRuleCollection acl = System.IO.Directory.GetAccessControl(DirectoryPath).GetAccessRules(true, true, typeof(System.Security.Principal.SecurityIdentifier));
-                    System.Security.Principal.WindowsIdentity currentUser = System.Security.Principal.WindowsIdentity.GetCurrent();
+                    using System.Security.Principal.WindowsIdentity currentUser = System.Security.Principal.WindowsIdentity.GetCurrent();
                     foreach (System.Security.AccessControl.FileSystemAccessRule rule in acl)
                     {
-                        if (currentUser.Groups.Contains(rule.IdentityReference))
+                        if (currentUser.Groups.Contains(rule.IdentityReference) || rule.IdentityReference == currentUser.User)
                         {
+                            // Windows orders Deny rules before the Allow rules they override.
+                            if ((AccessRight & rule.FileSystemRights) != 0 && rule.AccessControlType == System.Security.AccessControl.AccessControlType.Deny)
+                                return false;
                             // All requested bits must come from a single rule: asking for
                             // Read|Write fails against one Read rule plus one Write rule.
                             if ((AccessRight & rule.FileSystemRights) == AccessRight)

@@ -52,7 +52,8 @@ namespace System.IO
         }
         public PathEx(string fullname)
         {
-            Directory = Path.GetDirectoryName(fullname);
+            // A root such as "C:\" has no parent folder and stands for itself.
+            Directory = Path.GetDirectoryName(fullname) ?? fullname;
             Name = Path.GetFileName(fullname);
             SetFullName(Directory, Name);
         }
@@ -60,7 +61,8 @@ namespace System.IO
         // Private function to create the full name
         private void SetFullName(string directory, string name)
         {
-            if (!System.IO.Directory.Exists(directory))
+            // A bare file name has an empty folder: the working folder, which exists.
+            if (directory != string.Empty && !System.IO.Directory.Exists(directory))
             {
                 System.IO.Directory.CreateDirectory(directory);
             }

@@ -51,7 +51,7 @@ namespace Models
             return program;
         }
 
-        public virtual string ToString()
+        public override string ToString()
         {
             // A null value prints as nothing after the colon, and an array prints its type name.
             return string.Join("\n", GetType().GetProperties().Select(property => $"{property.Name}: {property.GetValue(this)?.ToString()}"));
@@ -66,7 +66,7 @@ namespace Models
         [JsonProperty("args")]
         public string Args { get; set; }
 
-        public virtual string ToString()
+        public override string ToString()
         {
             return string.Join("\n", GetType().GetProperties().Select(property => $"{property.Name}: {property.GetValue(this)?.ToString()}"));
         }

@@ -13,6 +13,7 @@ namespace System.Net.Mail
         {
             sendmail = new SmtpClient(mailhost, sslport)
             {
+                EnableSsl = true,
                 Credentials = new NetworkCredential(username, password)
             };
         }
@@ -70,7 +71,7 @@ namespace System.Net.Mail
                 }
             });
 
-            return successes.All(b => b == true) ? MailSendStatus.OK : successes.Any(b => b == true) ? MailSendStatus.OK : MailSendStatus.Fail;
+            return successes.All(b => b == true) ? MailSendStatus.OK : successes.Any(b => b == true) ? MailSendStatus.Any : MailSendStatus.Fail;
         }
     }
 }

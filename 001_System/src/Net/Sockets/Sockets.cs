@@ -64,6 +64,7 @@ namespace System.Net.Sockets
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
+                return;
             }
 
             listen = true;
@@ -79,7 +80,8 @@ namespace System.Net.Sockets
                     // Stop closes the listener while (or just before) it waits for a client.
                     return;
                 }
-                await Task.Run(() =>
+                // Not awaited, so the next client is accepted while this one is still read.
+                _ = Task.Run(() =>
                 {
                     try
                     {

@@ -68,7 +68,8 @@ namespace System.Net.Sockets
                 while (_running)
                 {
                     var client = await socket.AcceptTcpClientAsync();
-                    await Task.Run(() =>
+                    // Not awaited, so the next client is accepted while this one is still read.
+                    _ = Task.Run(() =>
                     {
                         #region Accept data
 

@@ -179,11 +179,10 @@ namespace System.Windows.Forms
             Rectangle[] rects = new Rectangle[0];
             if (Direction == DirectionFlag.Horizontal)
             {
-                // Whole cells that fit across tempSize.Width, capped at items. For example, width
-                // 350, CellWidth 100 and 5 items give 3 columns and ceil(5/3) = 2 rows. With 0
-                // items, or a width under one cell, column is 0 and the division below throws
-                // DivideByZeroException.
-                column = items > (tempSize.Width / CellWidth) ? tempSize.Width / CellWidth : items;
+                // Whole cells that fit across tempSize.Width, capped at items, and at least one.
+                // For example, width 350, CellWidth 100 and 5 items give 3 columns and ceil(5/3) =
+                // 2 rows.
+                column = Math.Max(1, items > (tempSize.Width / CellWidth) ? tempSize.Width / CellWidth : items);
                 row = (int)Math.Ceiling((decimal)items / (decimal)column) == 0 ? 1 : (int)Math.Ceiling((decimal)items / (decimal)column);
                 // Each cell adds its width plus one margin, plus one trailing margin. With 3
                 // columns, CellWidth 100 and margin 5, the width is 3*105+5 = 320.
@@ -236,7 +235,7 @@ namespace System.Windows.Forms
             }
             else if (Direction == DirectionFlag.Vertical)
             {
-                row = items > (tempSize.Height / CellHeight) ? tempSize.Height / CellHeight : items;
+                row = Math.Max(1, items > (tempSize.Height / CellHeight) ? tempSize.Height / CellHeight : items);
                 column = (int)Math.Floor((decimal)items / (decimal)row) == 0 ? 1 : (int)Math.Ceiling((decimal)items / (decimal)row);
                 Size = new Size(column * (CellWidth + CellMargin.Horizontal) + CellMargin.Horizontal, row * (CellHeight + CellMargin.Vertical) + CellMargin.Vertical);
                 for (int c = 0; c < column; c++)
@@ -452,7 +451,8 @@ namespace System.Windows.Forms
                 _bounds = Rectangle.Empty;
                 Column = -1;
                 Row = -1;
-                Click -= OnClick;
+                _table.Paint -= table_Paint;
+                _table.MouseDown -= OnClick;
             }
 
         }

@@ -26,7 +26,9 @@ namespace Microsoft.Win32
                 
                 foreach (string keyentry in startmenukey.GetSubKeyNames())
                 {
-                    using(RegistryKey webbrowserkey = startmenukey.OpenSubKey(keyentry).OpenSubKey("shell").OpenSubKey("open").OpenSubKey("command"))
+                    // A client without shell\open\command is left out.
+                    using(RegistryKey webbrowserkey = startmenukey.OpenSubKey(keyentry).OpenSubKey(@"shell\open\command"))
+                    if (webbrowserkey != null)
                     yield return new KeyValuePair<string, string>(
                                                 startmenukey.OpenSubKey(keyentry).GetValue("").ToString(),
                                                 webbrowserkey.GetValue(webbrowserkey.GetValueNames()[0]).ToString()
@@ -61,7 +63,7 @@ namespace Microsoft.Win32
         /// </summary>
         public static IEnumerable<Browser> GetInstalledBrowsers()
         {
-            RegistryKey browserKeys = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Clients\StartMenuInternet");
+            RegistryKey browserKeys = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Clients\StartMenuInternet") ?? Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Clients\StartMenuInternet");
             using(browserKeys)
             {
             
@@ -88,8 +90,8 @@ namespace Microsoft.Win32
                         if (browserIconPath == null)
                             browser.IconPath = "unknown";
                         else
-                            browser.IconPath = browserIconPath.GetValue(null).ToString()
-                                .Substring(0, browserIconPath.GetValue(null).ToString().LastIndexOf(",")).StripQuotes();
+                            // Drops the ",index" part after the last comma; a value without one is kept whole.
+                            browser.IconPath = System.Text.RegularExpressions.Regex.Replace(browserIconPath.GetValue(null).ToString(), ",[^,]*$", "").StripQuotes();
                         // A command line that carries arguments is not an existing file, so
                         // Version falls back to "unknown".
                         if (browser.Path != "unknown" && File.Exists(browser.Path))

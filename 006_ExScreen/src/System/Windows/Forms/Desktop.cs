@@ -57,9 +57,9 @@ namespace System.Windows.Forms
             switch (anchor)
             {
                 case DesktopAnchor.None:
-                    // None keeps the control's current Location, and the screen origin is still
-                    // added to it below.
-                    anchorValue = control.Location;
+                    // None keeps the control's current Location: the screen origin is taken off
+                    // here and added back below.
+                    anchorValue = new Drawing.Point(control.Location.X - screenlocation.X, control.Location.Y - screenlocation.Y);
                     break;
                 case DesktopAnchor.Center:
                     // Integer division truncates each half, so odd sizes land a pixel left or up.
@@ -112,7 +112,7 @@ namespace System.Windows.Forms
             switch (anchor)
             {
                 case DesktopAnchor.None:
-                    anchorValue = control.Location;
+                    anchorValue = new Drawing.Point(control.Location.X - screenlocation.X, control.Location.Y - screenlocation.Y);
                     break;
                 case DesktopAnchor.Center:
                     anchorValue = new Drawing.Point((desktop.Width / 2) - (controlsize.X/ 2), (desktop.Height / 2) - (controlsize.Y / 2));
@@ -162,7 +162,7 @@ namespace System.Windows.Forms
             switch (anchor)
             {
                 case DesktopAnchor.None:
-                    anchorValue = control.Location;
+                    anchorValue = new Drawing.Point(control.Location.X - screenlocation.X, control.Location.Y - screenlocation.Y);
                     break;
                 case DesktopAnchor.Center:
                     anchorValue = new Drawing.Point((desktop.Width / 2) - (controlsize.X / 2), (desktop.Height / 2) - (controlsize.Y / 2));
@@ -211,7 +211,7 @@ namespace System.Windows.Forms
             switch (anchor)
             {
                 case DesktopAnchor.None:
-                    anchorValue = control.Location;
+                    anchorValue = new Drawing.Point(control.Location.X - screenlocation.X, control.Location.Y - screenlocation.Y);
                     break;
                 case DesktopAnchor.Center:
                     anchorValue = new Drawing.Point((desktop.Width / 2) - (controlsize.X / 2), (desktop.Height / 2) - (controlsize.Y / 2));
@@ -260,7 +260,7 @@ namespace System.Windows.Forms
             switch (anchor)
             {
                 case DesktopAnchor.None:
-                    anchorValue = control.Location;
+                    anchorValue = new Drawing.Point(control.Location.X - screenlocation.X, control.Location.Y - screenlocation.Y);
                     break;
                 case DesktopAnchor.Center:
                     anchorValue = new Drawing.Point((desktop.Width / 2) - (controlsize.X / 2), (desktop.Height / 2) - (controlsize.Y / 2));
@@ -311,7 +311,7 @@ namespace System.Windows.Forms
             switch (anchor)
             {
                 case DesktopAnchor.None:
-                    anchorValue = control.Location;
+                    anchorValue = new Drawing.Point(control.Location.X - screenlocation.X, control.Location.Y - screenlocation.Y);
                     break;
                 case DesktopAnchor.Center:
                     anchorValue = new Drawing.Point((desktop.Width / 2) - (controlsize.X / 2), (desktop.Height / 2) - (controlsize.Y / 2));
