@@ -168,13 +168,9 @@ namespace System.Windows.Forms {
           listview.Dock = DockStyle.Fill;
           listview.SelectedIndexChanged += (object sender, EventArgs e) => _value = listview.SelectedItems; //an value übergeben
           if (_source != null) {
-            // Lists, arrays and lazily evaluated sequences of items all pass the first check.
+            // Lists, arrays and lazily evaluated sequences of items are all taken.
             if (_source is IEnumerable<ListViewItem>) {
               listview.Items.AddRange(((IEnumerable<ListViewItem>)_source).ToArray());
-            } else if (_source.GetType() == typeof(List<ListViewItem>)) {
-              listview.Items.AddRange(((List<ListViewItem>)_source).ToArray());
-            } else if (_source.GetType() == typeof(ListViewItem[])) {
-              listview.Items.AddRange((ListViewItem[])_source);
             }
           }          
           outcontrol = listview;
