@@ -10,14 +10,13 @@ namespace System
     /// </summary>
     internal class NetStreamPipe
     {
-        TcpClient socket = new TcpClient();
         /// <summary>
         /// Fixed port on the loopback address. The viewer has to listen on this same port, and
         /// nothing outside the local machine is reached.
         /// </summary>
         int port = 1337;
 
-        IPAddress ipaddress = IPAddress.Parse("127.0.0.1");
+        IPAddress ipaddress = IPAddress.Loopback;
         public NetStreamPipe()
         {
         }
@@ -31,8 +30,6 @@ namespace System
         /// <param name="parameters">Weitere Angaben, die angehängt werden</param>
         public void Send(string processassembly, LogType type, string stream, params string[] parameters)
         {
-            socket = new TcpClient();
-
             // Connect throws a SocketException when nothing listens on the port. It is not caught
             // here, so it reaches the caller of Write.
             using (TcpClient client = new TcpClient())
@@ -56,7 +53,7 @@ namespace System
 
                     // With lingering disabled, Close returns at once and the written data is sent
                     // in the background.
-                    client.LingerState = new LingerOption(false, 0); ;
+                    client.LingerState = new LingerOption(false, 0);
 
                     // Erst jetzt wird der Client und damit die Verbindung beendet.
                     client.Close();

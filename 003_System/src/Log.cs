@@ -28,13 +28,11 @@ namespace System
         // Overrides
         public override string ToString() => string.Join("\n", GetType().GetProperties().Select(prop =>
         {
-            string k = prop.Name;
-            string v = ": ";
             // Only a List<LogElement> is expanded, with its first entry tab-indented. A null
             // value, including a null list, prints as nothing after the colon.
-            object o = prop.GetValue(this, null)?.GetType() == typeof(List<LogElement>) ? "\n\t" +
+            object value = prop.GetValue(this, null)?.GetType() == typeof(List<LogElement>) ? "\n\t" +
                  string.Join("\n", ((List<LogElement>)prop.GetValue(this, null)).Select(evt => evt.ToString())) : prop.GetValue(this, null);
-            return k + v + o;
+            return prop.Name + ": " + value;
         }));
 
 

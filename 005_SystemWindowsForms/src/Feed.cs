@@ -304,9 +304,9 @@ namespace System.Windows.Forms
                     tlpFeed.Controls.Add(TextBox, 0, 1);
                     // The message row shrinks to its text and the multi-line box takes all
                     // remaining height.
-                    tlpFeed.RowStyles[0] = new RowStyle(SizeType.AutoSize); ;
+                    tlpFeed.RowStyles[0] = new RowStyle(SizeType.AutoSize);
                     tlpFeed.RowStyles[1] = new RowStyle(SizeType.Percent, 100);
-                    tlpFeed.SetColumnSpan(TextBox, 4); ;
+                    tlpFeed.SetColumnSpan(TextBox, 4);
                     TextBox.Select();
                     TextBox.SelectionStart = TextBox.TextLength;
                     TextBox.Focus();

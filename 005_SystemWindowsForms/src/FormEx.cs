@@ -612,7 +612,7 @@ namespace System.Windows.Forms
                     _gripsize = prevgripsize;
                     MaximumSize = prevmaxsize;
                     WindowState = FormWindowState.Normal;
-                    m.Result = (IntPtr)0;
+                    m.Result = IntPtr.Zero;
                     return;
                 }
                 else if (((int)m.WParam & 0xFFF0) == 0xF030)//MAXIMIZE
@@ -624,19 +624,19 @@ namespace System.Windows.Forms
                     _gripsize = 0;
                     MaximumSize = Screen.GetWorkingArea(this).Size;
                     WindowState = FormWindowState.Maximized;
-                    m.Result = (IntPtr)0;
+                    m.Result = IntPtr.Zero;
                     return;
                 }
                 else if (((int)m.WParam & 0xFFF0) == 0xF020)//MINIMIZE
                 {
                     WindowState = FormWindowState.Minimized;
-                    m.Result = (IntPtr)0;
+                    m.Result = IntPtr.Zero;
                     return;
                 }
                 else if ((int)m.WParam == 15) //schließen
                 {
                     Close();
-                    m.Result = (IntPtr)0;
+                    m.Result = IntPtr.Zero;
                     return;
                 }
             }

@@ -69,13 +69,13 @@ namespace System
         /// </summary>
         public static bool BetweenDate(DateTime date, DateTime begindate, DateTime enddate)
         {
-            bool isafterorunderyear = (date.Year >= begindate.Year && date.Year <= enddate.Year) ? true : false;
+            bool isafterorunderyear = (date.Year >= begindate.Year && date.Year <= enddate.Year);
             bool isafterorundermonth = ((isafterorunderyear && date.Month >= begindate.Month)||(date.Month <= begindate.Month && date.Year > begindate.Year))
-                && ((isafterorunderyear && date.Month <= enddate.Month) || (date.Month >= enddate.Month && date.Year < enddate.Year)) ? true : false;
+                && ((isafterorunderyear && date.Month <= enddate.Month) || (date.Month >= enddate.Month && date.Year < enddate.Year));
             bool isafterorunderday = ((date.Day >= begindate.Day && isafterorundermonth)
                 || (date.Day <= begindate.Day && (date.Month > begindate.Month || date.Year > begindate.Year)) || (date.Day <= begindate.Day && date.Month < begindate.Month && date.Year >= begindate.Year))
                 && ((isafterorundermonth && date.Day <= enddate.Day) || (date.Day >= enddate.Day && (date.Month < enddate.Month || date.Year < enddate.Year) && isafterorunderyear) 
-                || (date.Day >= enddate.Day && date.Month > enddate.Month && date.Year <= enddate.Year)) ? true : false;
+                || (date.Day >= enddate.Day && date.Month > enddate.Month && date.Year <= enddate.Year));
             return isafterorunderyear && isafterorundermonth && isafterorunderday;
         }
 
@@ -85,13 +85,13 @@ namespace System
         /// </summary>
         public static bool BetweenDate(DateTime begindate, DateTime enddate)
         {
-            bool isafterorunderyear = (DateTime.Now.Year >= begindate.Year && DateTime.Now.Year <= enddate.Year) ? true : false;
+            bool isafterorunderyear = (DateTime.Now.Year >= begindate.Year && DateTime.Now.Year <= enddate.Year);
             bool isafterorundermonth = ((isafterorunderyear && DateTime.Now.Month >= begindate.Month) || (DateTime.Now.Month <= begindate.Month && DateTime.Now.Year > begindate.Year))
-                && ((isafterorunderyear && DateTime.Now.Month <= enddate.Month) || (DateTime.Now.Month >= enddate.Month && DateTime.Now.Year < enddate.Year)) ? true : false;
+                && ((isafterorunderyear && DateTime.Now.Month <= enddate.Month) || (DateTime.Now.Month >= enddate.Month && DateTime.Now.Year < enddate.Year));
             bool isafterorunderday = ((DateTime.Now.Day >= begindate.Day && isafterorundermonth)
                 || (DateTime.Now.Day <= begindate.Day && (DateTime.Now.Month > begindate.Month || DateTime.Now.Year > begindate.Year)) || (DateTime.Now.Day <= begindate.Day && DateTime.Now.Month < begindate.Month && DateTime.Now.Year >= begindate.Year))
                 && ((isafterorundermonth && DateTime.Now.Day <= enddate.Day) || (DateTime.Now.Day >= enddate.Day && (DateTime.Now.Month < enddate.Month || DateTime.Now.Year < enddate.Year) && isafterorunderyear)
-                || (DateTime.Now.Day >= enddate.Day && DateTime.Now.Month > enddate.Month && DateTime.Now.Year <= enddate.Year)) ? true : false;
+                || (DateTime.Now.Day >= enddate.Day && DateTime.Now.Month > enddate.Month && DateTime.Now.Year <= enddate.Year));
             return isafterorunderyear && isafterorundermonth && isafterorunderday;
         }
     }

@@ -32,7 +32,7 @@ namespace System.Collections
                     // Replaces the first equal element in place, and the event still reports Add.
                     // For example, in [a, b], adding b2 equal to b puts b2 at index 1 and reports
                     // Index 1.
-                    List[List.IndexOf(element)] = (T)element;
+                    List[List.IndexOf(element)] = element;
 
                 }
                 else if (!List.Cast<T>().Any(e => e.Equals(element)))
@@ -60,7 +60,7 @@ namespace System.Collections
                 {
                     if (List.Cast<T>().Any(e => e.Equals(element)))
                     {
-                        List[List.IndexOf(element)] = (T)element;
+                        List[List.IndexOf(element)] = element;
 
                     }
                     else if (!List.Cast<T>().Any(e => e.Equals(element)))
@@ -85,7 +85,7 @@ namespace System.Collections
             {
                 if (List.Cast<T>().Any(e => e.Equals(element)))
                 {
-                    List[List.IndexOf(element)] = (T)element;
+                    List[List.IndexOf(element)] = element;
                 }
                 else if (!List.Cast<T>().Any(e => e.Equals(element)))
                 {

@@ -12,9 +12,6 @@ namespace System.Drawing
         {
             bool equals = true;
 
-            int numSame = 0;
-            int numDif = 0;
-
             if (img1.Width == img2.Width && img1.Height == img2.Height)
             {
 
@@ -29,16 +26,10 @@ namespace System.Drawing
 
                         if (pix1 != pix2)
                         {
-                            numDif++;
                             equals = false;
                             // break leaves only the inner loop. The result is already false and
                             // does not change again.
                             break;
-                        }
-
-                        else
-                        {
-                            numSame++;
                         }
 
                     }
@@ -59,9 +50,6 @@ namespace System.Drawing
 
             bool equals = true;
 
-            int numSame = 0;
-            int numDif = 0;
-
             if (img1.Width == img2.Width && img1.Height == img2.Height)
             {
 
@@ -76,14 +64,8 @@ namespace System.Drawing
 
                         if (pix1 != pix2)
                         {
-                            numDif++;
                             equals = false;
                             break;
-                        }
-
-                        else
-                        {
-                            numSame++;
                         }
 
                     }

@@ -12,10 +12,9 @@ namespace System.DirectoryServices
         /// </summary>
         public static IEnumerable<Principal> GetUsers(PrincipalContext domaincontext)
         {
-            PrincipalContext yourDomain = domaincontext;
-            UserPrincipal qbeUser = new UserPrincipal(yourDomain);
-            using PrincipalSearcher srch = new PrincipalSearcher(qbeUser);
-            using PrincipalSearchResult<Principal> all = srch.FindAll();
+            UserPrincipal qbeUser = new UserPrincipal(domaincontext);
+            using PrincipalSearcher searcher = new PrincipalSearcher(qbeUser);
+            using PrincipalSearchResult<Principal> all = searcher.FindAll();
             foreach (var found in all)
                 yield return found;
         }
@@ -28,9 +27,9 @@ namespace System.DirectoryServices
         public static Tuple<bool,string> GroupExists(string groupname)
         {
             if (groupname == string.Empty) return new Tuple<bool, string>(false, string.Empty);
-            using (PrincipalContext yourDomain = new PrincipalContext(ContextType.Domain))
+            using (PrincipalContext domaincontext = new PrincipalContext(ContextType.Domain))
             {
-                GroupPrincipal group = GroupPrincipal.FindByIdentity(yourDomain, groupname);
+                GroupPrincipal group = GroupPrincipal.FindByIdentity(domaincontext, groupname);
                 if (group != null) return new Tuple<bool, string>(group != null, group.Name);
                 return new Tuple<bool, string>(false, string.Empty);
             }
@@ -44,8 +43,7 @@ namespace System.DirectoryServices
         public static List<GroupPrincipal> GetGroups(string username, bool getdistributiongroups, PrincipalContext domaincontext)
         {
             List<GroupPrincipal> result = new List<GroupPrincipal>();
-            PrincipalContext yourDomain = domaincontext;
-            UserPrincipal user = UserPrincipal.FindByIdentity(yourDomain, username);
+            UserPrincipal user = UserPrincipal.FindByIdentity(domaincontext, username);
             if (user != null)
             {
                 using PrincipalSearchResult<Principal> groups = getdistributiongroups ? user.GetGroups() : user.GetAuthorizationGroups();
@@ -65,8 +63,8 @@ namespace System.DirectoryServices
         public static IEnumerable<GroupPrincipal> GetGroups(string username, bool getdistributiongroups)
         {
             
-            PrincipalContext yourDomain = new PrincipalContext(ContextType.Domain);
-            UserPrincipal user = UserPrincipal.FindByIdentity(yourDomain, username);
+            PrincipalContext domaincontext = new PrincipalContext(ContextType.Domain);
+            UserPrincipal user = UserPrincipal.FindByIdentity(domaincontext, username);
             if (user != null)
             {
                 using PrincipalSearchResult<Principal> groups = getdistributiongroups ? user.GetGroups() : user.GetAuthorizationGroups();
@@ -86,8 +84,8 @@ namespace System.DirectoryServices
         public static List<GroupPrincipal> GetGroups(string username)
         {
             List<GroupPrincipal> result = new List<GroupPrincipal>();
-            PrincipalContext yourDomain = new PrincipalContext(ContextType.Domain);
-            UserPrincipal user = UserPrincipal.FindByIdentity(yourDomain, username);
+            PrincipalContext domaincontext = new PrincipalContext(ContextType.Domain);
+            UserPrincipal user = UserPrincipal.FindByIdentity(domaincontext, username);
             if (user != null)
             {
                 using PrincipalSearchResult<Principal> groups = user.GetAuthorizationGroups();

@@ -11,9 +11,8 @@ namespace System.Net
         /// </summary>
         public static string GetLocalIPAddress()
         {
-            System.Net.IPHostEntry host;
-            host = System.Net.Dns.GetHostEntry(System.Net.Dns.GetHostName());
-            foreach (System.Net.IPAddress ip in host.AddressList)
+            IPHostEntry host = Dns.GetHostEntry(Dns.GetHostName());
+            foreach (IPAddress ip in host.AddressList)
             {
                 if (ip.AddressFamily == AddressFamily.InterNetwork)
                 {

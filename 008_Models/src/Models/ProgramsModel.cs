@@ -47,8 +47,7 @@ namespace Models
         {
             // MemberwiseClone shares the ActiveDirectoryGroups and Execute arrays, so changing
             // their elements through the copy also changes the original.
-            App program = (App)MemberwiseClone();
-            return program;
+            return (App)MemberwiseClone();
         }
 
         public override string ToString()
