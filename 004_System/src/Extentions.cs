@@ -25,10 +25,10 @@ namespace System
         {
             // Only the Year, Month and Day fields are compared, so the time of day never affects
             // the result.
-            var BDYE = (date.Year >= begindate.Year && date.Year <= enddate.Year);
-            var BDME = (BDYE && date.Month >= begindate.Month || (date.Month <= begindate.Month && date.Year > begindate.Year)) && ((BDYE && date.Month <= enddate.Month) || (date.Month >= enddate.Month && date.Year < enddate.Year));
-            var BDDE = (BDME && date.Day >= begindate.Day || (date.Day <= begindate.Day && (date.Month > begindate.Month || date.Year > begindate.Year)) || (date.Day <= begindate.Day && date.Month < begindate.Month && date.Year >= begindate.Year)) && ((BDME && date.Day <= enddate.Day) || ((date.Day >= enddate.Day && (date.Month < enddate.Month || date.Year < enddate.Year)) && BDYE) || (date.Day >= enddate.Day && date.Month > enddate.Month && date.Year <= enddate.Year));
-            return BDYE && BDME && BDDE;
+            var yearInRange = (date.Year >= begindate.Year && date.Year <= enddate.Year);
+            var monthInRange = (yearInRange && date.Month >= begindate.Month || (date.Month <= begindate.Month && date.Year > begindate.Year)) && ((yearInRange && date.Month <= enddate.Month) || (date.Month >= enddate.Month && date.Year < enddate.Year));
+            var dayInRange = (monthInRange && date.Day >= begindate.Day || (date.Day <= begindate.Day && (date.Month > begindate.Month || date.Year > begindate.Year)) || (date.Day <= begindate.Day && date.Month < begindate.Month && date.Year >= begindate.Year)) && ((monthInRange && date.Day <= enddate.Day) || ((date.Day >= enddate.Day && (date.Month < enddate.Month || date.Year < enddate.Year)) && yearInRange) || (date.Day >= enddate.Day && date.Month > enddate.Month && date.Year <= enddate.Year));
+            return yearInRange && monthInRange && dayInRange;
         }
         /// <summary>
         /// HasFlag is true when every bit of the value is set in input, so a zero-valued member is
@@ -52,10 +52,10 @@ namespace System
             MemberInfo[] memberInfo = genericEnumType.GetMember(GenericEnum.ToString());
             if ((memberInfo != null && memberInfo.Length > 0))
             {
-                var _Attribs = memberInfo[0].GetCustomAttributes(typeof(System.ComponentModel.DescriptionAttribute), false);
-                if ((_Attribs != null && _Attribs.Count() > 0))
+                var attributes = memberInfo[0].GetCustomAttributes(typeof(System.ComponentModel.DescriptionAttribute), false);
+                if ((attributes != null && attributes.Count() > 0))
                 {
-                    return ((System.ComponentModel.DescriptionAttribute)_Attribs.ElementAt(0)).Description;
+                    return ((System.ComponentModel.DescriptionAttribute)attributes.ElementAt(0)).Description;
                 }
             }
             return GenericEnum.ToString();

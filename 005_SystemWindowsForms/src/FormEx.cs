@@ -395,7 +395,7 @@ namespace System.Windows.Forms
             var pad = _borderwidth % 2 == 0 ? _borderwidth / 2 : _borderwidth / 2 + 1;
             var pad2 = (_borderwidth % 2 == 0 ? _borderwidth / 2 - 1 : _borderwidth / 2 - 1);
             // Button width is 1.5 times the title bar height, truncated: 23 gives 34.
-            var defaultHeightModifier = (int)(_titlebarheight * 1.5);
+            var buttonwidth = (int)(_titlebarheight * 1.5);
             if (_titlebar)
             {
                 titlebarbounds = new Rectangle(new Point(borderbounds.X, borderbounds.Y + pad), new Size(borderbounds.Width - pad2, _titlebarheight));
@@ -408,9 +408,9 @@ namespace System.Windows.Forms
                 // Buttons are laid out right to left as close, maximise, minimise. A hidden button
                 // is Rectangle.Empty with width 0, so the next one moves into its place. Each
                 // reads the widths computed before it, so this order is needed.
-                closebounds = ControlBox && CloseBox ? new Rectangle(titlebarbounds.Right - defaultHeightModifier, titlebarbounds.Y, defaultHeightModifier, _titlebarheight) : Rectangle.Empty;
-                maximizebounds = ControlBox && MaximizeBox ? new Rectangle(titlebarbounds.Right - closebounds.Width - defaultHeightModifier, titlebarbounds.Y, defaultHeightModifier, _titlebarheight) : Rectangle.Empty;
-                minimizebounds = ControlBox && MinimizeBox ? new Rectangle(titlebarbounds.Right - closebounds.Width - maximizebounds.Width - defaultHeightModifier, titlebarbounds.Y, defaultHeightModifier, _titlebarheight) : Rectangle.Empty;
+                closebounds = ControlBox && CloseBox ? new Rectangle(titlebarbounds.Right - buttonwidth, titlebarbounds.Y, buttonwidth, _titlebarheight) : Rectangle.Empty;
+                maximizebounds = ControlBox && MaximizeBox ? new Rectangle(titlebarbounds.Right - closebounds.Width - buttonwidth, titlebarbounds.Y, buttonwidth, _titlebarheight) : Rectangle.Empty;
+                minimizebounds = ControlBox && MinimizeBox ? new Rectangle(titlebarbounds.Right - closebounds.Width - maximizebounds.Width - buttonwidth, titlebarbounds.Y, buttonwidth, _titlebarheight) : Rectangle.Empty;
                 // Text starts after the icon, a gap of a fifth of the height and the border width:
                 // height 23 and border 2 give 17 + 4 + 2 = 23 pixels.
                 titletextbounds = new Rectangle(titlebarbounds.X + (iconbounds != Rectangle.Empty ? iconbounds.Width + _titlebarheight / 5 : 0) + _borderwidth, titlebarbounds.Y, titlebarbounds.Width - iconbounds.Width - closebounds.Width - maximizebounds.Width - minimizebounds.Width - titlebarbounds.Left, _titlebarheight);
@@ -504,33 +504,33 @@ namespace System.Windows.Forms
                     using (var brush = new SolidBrush(hoverclose ? closeboxbackcolor.AddBirghtness(120) : closeboxbackcolor))
                         e.Graphics.FillPath(brush, closebounds.ToRoundedRectangle(_radius, _roundedcorners.GetFlags().Contains(RectangleCorners.TopRight) ? RectangleCorners.TopRight : RectangleCorners.None)); //close
                     // At a scaling factor of 1 or less the glyph box is moved up 2 pixels.
-                    var titlebounds = Win32API.GetScalingFactor(System.Windows.Forms.Screen.FromHandle(Handle)) > 1M ? closebounds : new Rectangle(closebounds.X, closebounds.Y - 2, closebounds.Width, closebounds.Height);
+                    var glyphbounds = Win32API.GetScalingFactor(System.Windows.Forms.Screen.FromHandle(Handle)) > 1M ? closebounds : new Rectangle(closebounds.X, closebounds.Y - 2, closebounds.Width, closebounds.Height);
                     // Button symbols are single letters drawn in the Webdings font.
                     using (var font = new Font("WebDings", Font.Size))
                     using (var format = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center, Trimming = StringTrimming.None, FormatFlags = StringFormatFlags.NoFontFallback | StringFormatFlags.NoWrap | StringFormatFlags.LineLimit | StringFormatFlags.NoClip })
-                        e.Graphics.DrawString("r", font, Brushes.White, titlebounds, format);
+                        e.Graphics.DrawString("r", font, Brushes.White, glyphbounds, format);
                 }
                 if (MaximizeBox)
                 {
                     using (var brush = new SolidBrush(hovermax ? maximizeboxbackcolor.AddBirghtness(120) : maximizeboxbackcolor))
                         e.Graphics.FillRectangle(brush, maximizebounds); //maximize
-                    var titlebounds = Win32API.GetScalingFactor(System.Windows.Forms.Screen.FromHandle(Handle)) > 1M ? maximizebounds : new Rectangle(maximizebounds.X, maximizebounds.Y - 2, maximizebounds.Width, maximizebounds.Height);
+                    var glyphbounds = Win32API.GetScalingFactor(System.Windows.Forms.Screen.FromHandle(Handle)) > 1M ? maximizebounds : new Rectangle(maximizebounds.X, maximizebounds.Y - 2, maximizebounds.Width, maximizebounds.Height);
                     // The symbol is white when the fore colour equals the border colour, so it
                     // stays visible on boxes filled with the border colour.
                     using (var font = new Font("WebDings", Font.Size))
                     using (var brush = new SolidBrush(_titlebarforecolor == _bordercolor ? Color.White : _titlebarforecolor))
                     using (var format = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
-                        e.Graphics.DrawString("1", font, brush, titlebounds, format);
+                        e.Graphics.DrawString("1", font, brush, glyphbounds, format);
                 }
                 if (MinimizeBox)
                 {
                     using (var brush = new SolidBrush(hovermin ? minimizeboxbackcolor.AddBirghtness(120) : minimizeboxbackcolor))
                         e.Graphics.FillRectangle(brush, minimizebounds); //minimize
-                    var titlebounds = Win32API.GetScalingFactor(System.Windows.Forms.Screen.FromHandle(Handle)) > 1M ? minimizebounds : new Rectangle(minimizebounds.X, minimizebounds.Y - 2, minimizebounds.Width, minimizebounds.Height);
+                    var glyphbounds = Win32API.GetScalingFactor(System.Windows.Forms.Screen.FromHandle(Handle)) > 1M ? minimizebounds : new Rectangle(minimizebounds.X, minimizebounds.Y - 2, minimizebounds.Width, minimizebounds.Height);
                     using (var font = new Font("WebDings", Font.Size))
                     using (var brush = new SolidBrush(_titlebarforecolor == _bordercolor ? Color.White : _titlebarforecolor))
                     using (var format = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
-                        e.Graphics.DrawString("0", font, brush, titlebounds, format);
+                        e.Graphics.DrawString("0", font, brush, glyphbounds, format);
                 }
             }
             // At runtime the transparency key makes the grip area see-through. In the designer it

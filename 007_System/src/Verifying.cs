@@ -37,8 +37,7 @@ namespace System
 
             try
             {
-                // The result is not used. The call exists so that empty or malformed paths throw
-                // and fall into the catch, which returns false.
+                // Empty or malformed paths throw here and fall into the catch, which returns false.
                 string fullPath = System.IO.Path.GetFullPath(path);
 
                 if (allowRelativePaths)

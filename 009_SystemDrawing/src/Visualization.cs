@@ -143,12 +143,11 @@ namespace System.Drawing
                 var arc_bottomright = new Rectangle(x + width - diameter - 1, y + height - diameter - 1, diameter, diameter);
                 var arc_bottomleft = new Rectangle(x, y + height - diameter - 1, diameter, diameter);
 
-                // These are radius-sized squares used for square corners: line_left at top-left,
-                // line_top at top-right, line_right at bottom-right, line_bottom at bottom-left.
-                var line_left = new Rectangle(x, y, radius, radius);
-                var line_top = new Rectangle(x + width - radius, y, radius, radius);
-                var line_right = new Rectangle(x + width - radius, y + height - radius, radius, radius);
-                var line_bottom = new Rectangle(x, y + height - radius, radius, radius);
+                // Radius-sized squares in the corners, used where a corner is not rounded.
+                var square_topleft = new Rectangle(x, y, radius, radius);
+                var square_topright = new Rectangle(x + width - radius, y, radius, radius);
+                var square_bottomright = new Rectangle(x + width - radius, y + height - radius, radius, radius);
+                var square_bottomleft = new Rectangle(x, y + height - radius, radius, radius);
 
 
                 Drawing2D.GraphicsPath path = new Drawing2D.GraphicsPath();
@@ -162,24 +161,24 @@ namespace System.Drawing
                 if (half == WhichHalf.Both || half == WhichHalf.TopLeft)
                 {
 
-                    //bottleneck line
+                    //bottomleft arc
                     if (corners.HasFlag(RectangleCorners.BottomLeft))
                         path.AddArc(arc_bottomleft, 135, 45);
                     else
-                        path.AddLine(line_bottom.Left, line_bottom.Bottom, line_bottom.Left, line_bottom.Top);
+                        path.AddLine(square_bottomleft.Left, square_bottomleft.Bottom, square_bottomleft.Left, square_bottomleft.Top);
 
                     //left line
-                    path.AddLine(line_bottom.Left, line_bottom.Top - 1, line_left.Left, line_left.Bottom + 1);
+                    path.AddLine(square_bottomleft.Left, square_bottomleft.Top - 1, square_topleft.Left, square_topleft.Bottom + 1);
 
 
                     //topleft arc
                     if (corners.HasFlag(RectangleCorners.TopLeft))
                         path.AddArc(arc_topleft, 180, 90);
                     else
-                        Corner(path, line_left.Left, line_left.Bottom, line_left.Left, line_left.Top, line_left.Right, line_left.Top);
+                        Corner(path, square_topleft.Left, square_topleft.Bottom, square_topleft.Left, square_topleft.Top, square_topleft.Right, square_topleft.Top);
 
                     //top line
-                    path.AddLine(line_left.Right + 1, line_left.Top, line_top.Left - 1, line_top.Top);
+                    path.AddLine(square_topleft.Right + 1, square_topleft.Top, square_topright.Left - 1, square_topright.Top);
 
                     //topright arc
                     if (corners.HasFlag(RectangleCorners.TopRight))
@@ -195,26 +194,26 @@ namespace System.Drawing
                     if (corners.HasFlag(RectangleCorners.TopRight))
                         path.AddArc(arc_topright, 315, 45);
                     else
-                        path.AddLine(line_top.Right, line_top.Top, line_top.Right, line_top.Bottom);
+                        path.AddLine(square_topright.Right, square_topright.Top, square_topright.Right, square_topright.Bottom);
 
 
                     //right line
-                    path.AddLine(line_top.Right, line_top.Bottom + 1, line_right.Right, line_right.Top - 1);
+                    path.AddLine(square_topright.Right, square_topright.Bottom + 1, square_bottomright.Right, square_bottomright.Top - 1);
 
                     //bottomright arc
                     if (corners.HasFlag(RectangleCorners.BottomRight))
                         path.AddArc(arc_bottomright, 0, 90);
                     else
-                        Corner(path, line_right.Right, line_right.Top, line_right.Right, line_right.Bottom, line_right.Left, line_right.Bottom);
+                        Corner(path, square_bottomright.Right, square_bottomright.Top, square_bottomright.Right, square_bottomright.Bottom, square_bottomright.Left, square_bottomright.Bottom);
 
                     //bottom line
-                    path.AddLine(line_right.Left - 1, line_right.Bottom, line_bottom.Right + 1, line_bottom.Bottom);
+                    path.AddLine(square_bottomright.Left - 1, square_bottomright.Bottom, square_bottomleft.Right + 1, square_bottomleft.Bottom);
 
                     //bottomleft arc
                     if (corners.HasFlag(RectangleCorners.BottomLeft))
                         path.AddArc(arc_bottomleft, 90, 45);
                     else
-                        path.AddLine(line_bottom.Right, line_bottom.Bottom, line_bottom.Left, line_bottom.Bottom);
+                        path.AddLine(square_bottomleft.Right, square_bottomleft.Bottom, square_bottomleft.Left, square_bottomleft.Bottom);
                 }
 
 

@@ -24,28 +24,28 @@ namespace System.Drawing
         /// <param name="counts">Middle colors.</param>
         public static List<Color> ColorList(Color startcolor, Color endcolor, int counts)
         {
-            var et = endcolor.R;
-            var st = startcolor.R;
-            var eu = endcolor.B;
-            var su = startcolor.B;
-            var er = endcolor.G;
-            var sr = startcolor.G;
+            var endred = endcolor.R;
+            var startred = startcolor.R;
+            var endblue = endcolor.B;
+            var startblue = startcolor.B;
+            var endgreen = endcolor.G;
+            var startgreen = startcolor.G;
 
             // startcolor always comes first and endcolor last. When counts is zero or negative the
             // loop is skipped and the list holds just those two.
-            List<Color> clrs = new List<Color> { startcolor };
+            List<Color> colors = new List<Color> { startcolor };
             // Step i adds (i + 1)/(counts + 1) of the span, so the list holds counts + 2 evenly
             // spaced entries. Red from 0 to 100 with counts 4 gives 0, 20, 40, 60, 80, 100.
             for (int i = 0; i < counts; i++)
             {
                 // The division only runs inside the loop, where counts is at least 1.
-                int red = st + ((et - st) * (i + 1) / (counts + 1));
-                int green = sr + ((er - sr) * (i + 1) / (counts + 1));
-                int blue = su + ((eu - su) * (i + 1) / (counts + 1));
-                clrs.Add(Color.FromArgb(red, green, blue));
+                int red = startred + ((endred - startred) * (i + 1) / (counts + 1));
+                int green = startgreen + ((endgreen - startgreen) * (i + 1) / (counts + 1));
+                int blue = startblue + ((endblue - startblue) * (i + 1) / (counts + 1));
+                colors.Add(Color.FromArgb(red, green, blue));
             }
-            clrs.Add(endcolor);
-            return clrs;
+            colors.Add(endcolor);
+            return colors;
         }
     }
     public struct WindowsColors

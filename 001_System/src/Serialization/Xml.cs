@@ -38,8 +38,8 @@ namespace System.Serialization
         {
             using (XmlReader reader = XmlReader.Create(xmlFilePath))
             {
-                XmlSerializer serailizer = new XmlSerializer(typeof(T));
-                return (T)serailizer.Deserialize(reader);
+                XmlSerializer serializer = new XmlSerializer(typeof(T));
+                return (T)serializer.Deserialize(reader);
             }
         }
     }

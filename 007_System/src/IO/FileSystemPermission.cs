@@ -163,7 +163,7 @@ namespace System.IO
                 this.Type = ConvertType(type);
                 this.Rights = ConvertFileSystemRights(rights);
                 this.Inherited = (Inheration)Convert.ToInt32(inherited);
-                this.Inheritance = ConvertInheratance(inheritance);
+                this.Inheritance = ConvertInheritance(inheritance);
             }
             /// <summary>
             /// Rebuilds the rule from Principal.Name, so the name is resolved again at this point.
@@ -195,9 +195,9 @@ namespace System.IO
             {
                 return (GerAccessControlType)act;
             }
-            private GerInheritance ConvertInheratance(System.Security.AccessControl.InheritanceFlags inheratance)
+            private GerInheritance ConvertInheritance(System.Security.AccessControl.InheritanceFlags inheritance)
             {
-                return (GerInheritance)inheratance;
+                return (GerInheritance)inheritance;
             }
             public string FileSystemRightsToString()
             {
@@ -206,21 +206,21 @@ namespace System.IO
 
             public IEnumerable<object> ToObjectArray()
             {
-                IEnumerable<GerFileSystemRights> eofsr = Rights.ToString().Split(',').Where(r => !r.Contains("Synchronize")).Select(r => (GerFileSystemRights)Enum.Parse(typeof(GerFileSystemRights), r.Replace(" ", "")));
+                IEnumerable<GerFileSystemRights> rightslist = Rights.ToString().Split(',').Where(r => !r.Contains("Synchronize")).Select(r => (GerFileSystemRights)Enum.Parse(typeof(GerFileSystemRights), r.Replace(" ", "")));
                 // InheritanceFlags.None formats as "None", so GerInheritance needs a member with
                 // that name.
-                IEnumerable<GerInheritance> geri = Inheritance.ToString().Split(',').Select(i => (GerInheritance)Enum.Parse(typeof(GerInheritance), i.Replace(" ", "")));
-                return new object[] { "ID: " + ID.ToString(), "Accountname: " + Principal.Name, "SID: " + Principal.SID, "Berechtigungstyp: " + Type.ToString(), "Zugriff: " + string.Join(", ", eofsr.Select(r => r.GetDescription())), "Anwenden auf: " + string.Join(", ", geri.Select(i => i.GetDescription())), "Verebung von Unterobjekt: " + Inherited.ToString() };
+                IEnumerable<GerInheritance> inheritancelist = Inheritance.ToString().Split(',').Select(i => (GerInheritance)Enum.Parse(typeof(GerInheritance), i.Replace(" ", "")));
+                return new object[] { "ID: " + ID.ToString(), "Accountname: " + Principal.Name, "SID: " + Principal.SID, "Berechtigungstyp: " + Type.ToString(), "Zugriff: " + string.Join(", ", rightslist.Select(r => r.GetDescription())), "Anwenden auf: " + string.Join(", ", inheritancelist.Select(i => i.GetDescription())), "Verebung von Unterobjekt: " + Inherited.ToString() };
 
             }
 
             public IEnumerable<object> ToObjectArrayOnlyValues()
             {
-                IEnumerable<GerFileSystemRights> eofsr = Rights.ToString().Split(',').Where(r => !r.Contains("Synchronize")).Select(r => (GerFileSystemRights)Enum.Parse(typeof(GerFileSystemRights), r.Replace(" ", "")));
-                IEnumerable<GerInheritance> geri = Inheritance.ToString().Split(',').Select(i => (GerInheritance)Enum.Parse(typeof(GerInheritance), i.Replace(" ", "")));
+                IEnumerable<GerFileSystemRights> rightslist = Rights.ToString().Split(',').Where(r => !r.Contains("Synchronize")).Select(r => (GerFileSystemRights)Enum.Parse(typeof(GerFileSystemRights), r.Replace(" ", "")));
+                IEnumerable<GerInheritance> inheritancelist = Inheritance.ToString().Split(',').Select(i => (GerInheritance)Enum.Parse(typeof(GerInheritance), i.Replace(" ", "")));
                 // Same order as ToObjectArray without the labels: ID, name, SID, type, rights,
                 // inheritance, inherited.
-                return new object[] { ID, Principal.Name, Principal.SID, Type, string.Join(", ", eofsr.Select(r => r.GetDescription())), string.Join(", ", geri.Select(i => i.GetDescription())), Inherited };
+                return new object[] { ID, Principal.Name, Principal.SID, Type, string.Join(", ", rightslist.Select(r => r.GetDescription())), string.Join(", ", inheritancelist.Select(i => i.GetDescription())), Inherited };
             }
             public struct NTPrincipal
             {

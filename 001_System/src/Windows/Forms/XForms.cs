@@ -207,9 +207,9 @@ namespace System.Windows.Forms
                     }
                     for (int c = 0; c < dimensions[r].Columns; c++)
                     {
-                        bool i = (c != 0 ? false : true);
+                        bool firstcolumn = (c != 0 ? false : true);
                         int x = 0, y = 0;
-                        if (i)
+                        if (firstcolumn)
                         {
                             x = Location.X + CellMargin.Horizontal;
                         }
@@ -254,9 +254,9 @@ namespace System.Windows.Forms
                     }
                     for (int r = 0; r < dimensions[c].Row; r++)
                     {
-                        bool i = (r != 0 ? false : true);
+                        bool firstrow = (r != 0 ? false : true);
                         int y = 0, x = 0;
-                        if (i)
+                        if (firstrow)
                         {
                             y = Location.Y + CellMargin.Vertical;
                         }

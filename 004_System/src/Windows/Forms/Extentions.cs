@@ -109,12 +109,12 @@ namespace System.Windows.Forms
         /// </summary>
         public static void TypingAssistant(this TextBox text, EventHandler onDo, int waiting = 1000)
         {
-            var assi = new TypingAssistant(waiting);
-            assi.Idled += (sender, e) =>
+            var assistant = new TypingAssistant(waiting);
+            assistant.Idled += (sender, e) =>
             {
                 onDo?.Invoke(sender, e);
             };
-            text.TextChanged += (sender, e) => assi.TextChanged();
+            text.TextChanged += (sender, e) => assistant.TextChanged();
         }
         /// <summary>
         /// The point is in screen coordinates. Returns the left and top pixel offset of the cell
