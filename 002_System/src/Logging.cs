@@ -161,11 +161,6 @@ namespace System
                     Application.ThreadException += Application_ThreadException;
                     AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
                 }
-                else
-                {
-                    Application.ThreadException -= Application_ThreadException;
-                    AppDomain.CurrentDomain.UnhandledException -= CurrentDomain_UnhandledException;
-                }
             }
         }
 
